@@ -2,6 +2,7 @@ using System;
 using CodeStage.AntiCheat.ObscuredTypes;
 using System.Runtime.Serialization;
 using TMPro;
+using UnityEngine;
 
 /// <summary>
 /// Saved per-hero upgrade amounts. The values are written as plain floats and read back into

@@ -42,8 +42,7 @@ public class SettingsManager : MonoBehaviour
 
         EQuality = ObscuredPrefs.GetInt("EQuality", 0);
 
-        // Only the toggles are set here. The fog and FxPro component states are not changed at
-        // startup.
+        // The toggles show the kept level, and the fog and FxPro states are restored from it.
         switch (EQuality)
         {
             case 0:
@@ -59,6 +58,7 @@ public class SettingsManager : MonoBehaviour
                 IgHighQ.value = true;
                 break;
         }
+        ProcessQuality(EQuality);
     }
 
     public void MuteAudio()

@@ -36,6 +36,12 @@ public class StoreProxy : Singleton<StoreProxy>
 	{
 		_TapJoyGame = GameObject.Find ("TapJoyStore").GetComponent<TapJoyGame>();
 	
+		// Each supply store row (active or not) gets one supply of the data, in order, then shows it.
+		StoreItem[] rows = FindObjectsOfType<StoreItem>(true);
+		for (int i = 0; i < rows.Length && i < Singleton<GlobalController>.Instance.DataContainer.SupplyModels.Count; i++) {
+			rows[i].SupplyModel = Singleton<GlobalController>.Instance.DataContainer.SupplyModels[i];
+			rows[i].Init();
+		}
 		UpdateStoreObjects ();
 	}
 	
