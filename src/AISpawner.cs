@@ -33,8 +33,8 @@ public class AISpawner : MonoBehaviour
     public int totalSpawned;
 
     /// <summary>
-    /// Enemies never decrement this here, so the death code must lower it or spawning stalls once
-    /// the cap is reached.
+    /// Raised here on each spawn and lowered by GameController when an enemy dies (AIDead) or
+    /// withdraws (AIDespawn), so spawning goes on once the cap is reached.
     /// </summary>
     public int MonstersOnScene;
 

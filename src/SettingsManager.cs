@@ -42,7 +42,8 @@ public class SettingsManager : MonoBehaviour
 
         EQuality = ObscuredPrefs.GetInt("EQuality", 0);
 
-        // The toggles show the kept level, and the fog and FxPro states are restored from it.
+        // Only the toggles are set here. The fog and FxPro component states are not changed at
+        // startup.
         switch (EQuality)
         {
             case 0:
@@ -58,7 +59,6 @@ public class SettingsManager : MonoBehaviour
                 IgHighQ.value = true;
                 break;
         }
-        ProcessQuality(EQuality);
     }
 
     public void MuteAudio()

@@ -63,7 +63,12 @@ namespace UnityEngine
 		Dictionary<string, bool> bools = new Dictionary<string, bool>();
 		List<KeyValuePair<string, string>> events = new List<KeyValuePair<string, string>>();
 
-		/// <summary>Stand-in only: when boolParameter turns from false to true, message is sent to the GameObject.</summary>
+		List<string> pending = new List<string>();
+
+		/// <summary>
+		/// Stand-in only: when boolParameter turns from false to true, message is sent to the
+		/// GameObject once the frame's Updates are done, as a clip's event comes after them.
+		/// </summary>
 		public void AddEvent(string boolParameter, string message)
 		{
 			events = new List<KeyValuePair<string, string>>(events) { new KeyValuePair<string, string>(boolParameter, message) };
@@ -79,10 +84,18 @@ namespace UnityEngine
 		{
 			bool was = GetBool(name);
 			bools = new Dictionary<string, bool>(bools) { [name] = value };
-			if (was || !value || !enabled || !gameObject.activeInHierarchy) return;
+			if (was || !value) return;
 			foreach (KeyValuePair<string, string> e in events)
 				if (e.Key == name)
-					gameObject.SendMessage(e.Value);
+					pending = new List<string>(pending) { e.Value };
+		}
+
+		void LateUpdate()
+		{
+			List<string> due = pending;
+			pending = new List<string>();
+			foreach (string message in due)
+				gameObject.SendMessage(message);
 		}
 
 		public void CrossFade(string stateName, float transitionDuration) { currentState = stateName; }

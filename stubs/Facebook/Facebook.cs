@@ -101,11 +101,15 @@ public static class FBGraph
 
 public static class FBShare
 {
-	/// <summary>Keeps the score as the local user's (replacing the previous one), prints it, then calls back.</summary>
+	/// <summary>
+	/// Keeps the score as the local user's (replacing the previous one) and as PlayerConf.FbScore,
+	/// prints it, then calls back.
+	/// </summary>
 	public static void PostScore(int score, Action callback = null)
 	{
 		if (!Facebook.Unity.FB.IsLoggedIn) return;
 		Facebook.Unity.FB.PostedScores[Facebook.Unity.FB.LocalUserId] = score;
+		Singleton<GlobalController>.Instance.PlayerConf.FbScore = score;
 		StandIn.Print("facebook score posted: " + score);
 		if (callback != null) callback();
 	}

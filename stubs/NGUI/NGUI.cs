@@ -62,6 +62,8 @@ public class UIToggle : MonoBehaviour
 {
 	/// <summary>Toggles sharing a non-zero group act as radio buttons: turning one on turns the others off.</summary>
 	public int group;
+	/// <summary>The handler the scene binds, called whenever the value changes.</summary>
+	public System.Action onChange;
 	bool mValue;
 
 	public bool value
@@ -69,10 +71,12 @@ public class UIToggle : MonoBehaviour
 		get { return mValue; }
 		set
 		{
+			if (mValue == value) return;
 			mValue = value;
-			if (!value || group == 0) return;
-			foreach (UIToggle t in Object.FindObjectsOfType<UIToggle>(true))
-				if (t != this && t.group == group) t.mValue = false;
+			if (value && group != 0)
+				foreach (UIToggle t in Object.FindObjectsOfType<UIToggle>(true))
+					if (t != this && t.group == group) t.value = false;
+			if (onChange != null) onChange();
 		}
 	}
 }
