@@ -75,8 +75,6 @@ public class AndroidInAppPurchaseManager
 	static AndroidInAppPurchaseManager _instance;
 	static bool _paid;
 	static int _orders;
-	static readonly Queue<Action> _pending = new Queue<Action>();
-	static BillingCalls _runner;
 
 	static AndroidInAppPurchaseManager()
 	{
@@ -85,8 +83,6 @@ public class AndroidInAppPurchaseManager
 			_instance = null;
 			_paid = false;
 			_orders = 0;
-			_pending.Clear();
-			_runner = null;
 			ActionBillingSetupFinished = null;
 			ActionRetrieveProducsFinished = null;
 			ActionProductPurchased = null;
@@ -176,27 +172,9 @@ public class AndroidInAppPurchaseManager
 		if (e != null) e(r);
 	}
 
-	// Queues an answer for the next frame; a hidden scene object runs the queue in its Update.
+	// Answers come on the next frame, as the store's do.
 	static void Later(Action a)
 	{
-		_pending.Enqueue(a);
-		if (_runner == null)
-			_runner = new GameObject("AndroidInAppPurchaseManager").AddComponent<BillingCalls>();
-	}
-
-	internal static void RunPending()
-	{
-		int n = _pending.Count;
-		for (int i = 0; i < n && _pending.Count > 0; i++)
-			_pending.Dequeue()();
-	}
-}
-
-/// <summary>Runs the billing answers queued before this frame.</summary>
-public class BillingCalls : MonoBehaviour
-{
-	void Update()
-	{
-		AndroidInAppPurchaseManager.RunPending();
+		StandIn.Later(a);
 	}
 }

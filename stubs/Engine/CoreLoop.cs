@@ -28,12 +28,42 @@ namespace UnityEngine
 			World.Components.Clear();
 			World.Coroutines.Clear();
 			World.DestroyQueue.Clear();
+			later.Clear();
 			Time.ResetClock();
 			Input.Clear();
 			Log.Clear();
 			Application.dataPathOverride = persistentDataPath;
 			PlayerPrefs.Reload();
+			RestoreScriptStatics();
 			if (Resetting != null) Resetting();
+		}
+
+		// The engine starts each play session with the scripts' static fields as they were first
+		// loaded; their first values are kept at the first reset and put back at every later one.
+		static Dictionary<FieldInfo, object> scriptStatics;
+
+		static void RestoreScriptStatics()
+		{
+			bool first = scriptStatics == null;
+			if (first) scriptStatics = new Dictionary<FieldInfo, object>();
+			foreach (Type t in typeof(StandIn).Assembly.GetTypes())
+			{
+				if (t.ContainsGenericParameters || t.Namespace == "UnityEngine" || !typeof(MonoBehaviour).IsAssignableFrom(t)) continue;
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					if (f.IsLiteral || f.IsInitOnly) continue;
+					if (first) scriptStatics[f] = f.GetValue(null);
+					else f.SetValue(null, scriptStatics[f]);
+				}
+			}
+		}
+
+		static List<Action> later = new List<Action>();
+
+		/// <summary>Runs the action at the start of the next frame, as an answer from a device or service comes.</summary>
+		public static void Later(Action action)
+		{
+			later.Add(action);
 		}
 
 		/// <summary>A GameObject outside the scene: no messages to it or to what is added under it.</summary>
@@ -54,6 +84,9 @@ namespace UnityEngine
 			float target = Time.time + dt;
 			Time.time = target;
 			Time.deltaTime = dt;
+			List<Action> due = later;
+			later = new List<Action>();
+			foreach (Action a in due) a();
 			World.RunStarts();
 			while (Time.fixedDeltaTime > 0f && Time.fixedTime + Time.fixedDeltaTime <= target + 1e-5f)
 			{

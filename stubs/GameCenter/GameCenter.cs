@@ -140,16 +140,19 @@ public static class GameCenterManager
 		};
 	}
 
-	/// <summary>The local player signs in at once; then the achievements load.</summary>
+	/// <summary>The local player signs in on the next frame, as the service answers; then the achievements load.</summary>
 	public static void Init()
 	{
-		if (Player == null)
+		StandIn.Later(() =>
 		{
-			Player = new GK_Player { Id = "G:local_player", Alias = "Player" };
-			StandIn.Print("game center: signed in as " + Player.Alias);
-		}
-		if (OnAuthFinished != null) OnAuthFinished(new ISN_Result(true));
-		if (OnAchievementsLoaded != null) OnAchievementsLoaded(new ISN_Result(true));
+			if (Player == null)
+			{
+				Player = new GK_Player { Id = "G:local_player", Alias = "Player" };
+				StandIn.Print("game center: signed in as " + Player.Alias);
+			}
+			if (OnAuthFinished != null) OnAuthFinished(new ISN_Result(true));
+			if (OnAchievementsLoaded != null) OnAchievementsLoaded(new ISN_Result(true));
+		});
 	}
 
 	public static GK_Leaderboard GetLeaderboard(string id)
