@@ -4,25 +4,9 @@
 using System;
 using UnityEngine;
 
-/// <summary>One plain instance per type, dropped on StandIn.Reset.</summary>
-public abstract class SA_Singleton<T> where T : SA_Singleton<T>, new()
+/// <summary>The same plain singleton as the Google Play plug-in's, in the global namespace.</summary>
+public abstract class SA_Singleton<T> : SA.Common.Pattern.SA_Singleton<T> where T : SA_Singleton<T>, new()
 {
-	static T _instance;
-
-	static SA_Singleton()
-	{
-		StandIn.Resetting += () => { _instance = null; };
-	}
-
-	public static T Instance
-	{
-		get { return _instance ?? (_instance = new T()); }
-	}
-
-	public static T instance
-	{
-		get { return Instance; }
-	}
 }
 
 public class TWResult
