@@ -146,15 +146,13 @@ namespace Play
 			return System.Convert.ChangeType(s, type, Inv);
 		}
 
-		/// <summary>Sets the object's UIToggle, and calls what the toggle is bound to (its Hook).</summary>
+		/// <summary>Sets the object's UIToggle; the handler bound to it runs when the value changes.</summary>
 		public static void Set(string objectName, bool value)
 		{
 			GameObject go = Find(objectName, false);
 			UIToggle toggle = go != null ? go.GetComponent<UIToggle>() : null;
 			if (toggle == null) throw new ArgumentException("no toggle '" + objectName + "'");
 			toggle.value = value;
-			Hook hook = go.GetComponent<Hook>();
-			if (hook != null) hook.Fire();
 		}
 
 		/// <summary>

@@ -369,14 +369,14 @@ namespace Play
 			settings.GameCamera = GameObject.Find("GameCamera");
 			GameObject options = Win(DialogController.OPTIONS_DLG);
 			GameObject igMenu = Obj("IngameMenu", Hud);
-			settings.MAudio = Toggle("MAudio", options, 0, settings, "MuteAudio");
-			settings.LowQ = Toggle("LowQ", options, 1, settings, "SetQuality");
-			settings.MediumQ = Toggle("MediumQ", options, 1, settings, "SetQuality");
-			settings.HighQ = Toggle("HighQ", options, 1, settings, "SetQuality");
-			settings.IgMAudio = Toggle("IgMAudio", igMenu, 0, settings, "IgMuteAudio");
-			settings.IgLowQ = Toggle("IgLowQ", igMenu, 2, settings, "SetIgQuality");
-			settings.IgMediumQ = Toggle("IgMediumQ", igMenu, 2, settings, "SetIgQuality");
-			settings.IgHighQ = Toggle("IgHighQ", igMenu, 2, settings, "SetIgQuality");
+			settings.MAudio = Toggle("MAudio", options, 0, settings.MuteAudio);
+			settings.LowQ = Toggle("LowQ", options, 1, settings.SetQuality);
+			settings.MediumQ = Toggle("MediumQ", options, 1, settings.SetQuality);
+			settings.HighQ = Toggle("HighQ", options, 1, settings.SetQuality);
+			settings.IgMAudio = Toggle("IgMAudio", igMenu, 0, settings.IgMuteAudio);
+			settings.IgLowQ = Toggle("IgLowQ", igMenu, 2, settings.SetIgQuality);
+			settings.IgMediumQ = Toggle("IgMediumQ", igMenu, 2, settings.SetIgQuality);
+			settings.IgHighQ = Toggle("IgHighQ", igMenu, 2, settings.SetIgQuality);
 		}
 
 		static GameObject MissionItemPrefab()
@@ -551,7 +551,6 @@ namespace Play
 			Hook show = screen.AddComponent<Hook>();
 			show.Target = manager;
 			show.Method = "ResetHeroesView";
-			show.OnShow = true;
 		}
 
 		static HeroUpgradeUI Upgrade(string name, GameObject parent)
@@ -692,14 +691,12 @@ namespace Play
 			return Obj(name, parent).AddComponent<TextMeshPro>();
 		}
 
-		static UIToggle Toggle(string name, GameObject parent, int group, Component target, string method)
+		/// <summary>A toggle bound to its handler, which runs whenever its value changes.</summary>
+		static UIToggle Toggle(string name, GameObject parent, int group, System.Action onChange)
 		{
-			GameObject g = Obj(name, parent);
-			UIToggle toggle = g.AddComponent<UIToggle>();
+			UIToggle toggle = Obj(name, parent).AddComponent<UIToggle>();
 			toggle.group = group;
-			Hook onChange = g.AddComponent<Hook>();
-			onChange.Target = target;
-			onChange.Method = method;
+			toggle.onChange = onChange;
 			return toggle;
 		}
 
@@ -780,24 +777,15 @@ namespace Play
 		}
 	}
 
-	/// <summary>
-	/// An event binding: calls Target's method when a command sets this object's toggle, and, with
-	/// OnShow, each time the object is shown.
-	/// </summary>
+	/// <summary>An event binding: calls Target's method each time the object is shown.</summary>
 	public class Hook : MonoBehaviour
 	{
 		public Component Target;
 		public string Method;
-		public bool OnShow;
 
 		void OnEnable()
 		{
-			if (OnShow && Target != null) Fire();
-		}
-
-		public void Fire()
-		{
-			Target.GetType().GetMethod(Method, Type.EmptyTypes).Invoke(Target, null);
+			if (Target != null) Target.GetType().GetMethod(Method, Type.EmptyTypes).Invoke(Target, null);
 		}
 	}
 

@@ -38,6 +38,7 @@ public class MissionsManager: Singleton<MissionsManager>
         }
 
         UpdateMissionUI();
+        Singleton<GlobalController>.Instance.SaveState();
     }
 
     public void ReportMissionProgress(MissionObjectiveType missionObjectiveType, int quantity)
