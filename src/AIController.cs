@@ -308,7 +308,7 @@ public class AIController : AITarget
 				rotationTo = Quaternion.LookRotation (startPos - cTransform.position);
 				cTransform.rotation = Quaternion.Slerp (cTransform.rotation, rotationTo, Time.deltaTime * TurnSpeed);
 
-				characterMotor.Move (startPos, false, false);
+				characterMotor.Move (startPos - cTransform.position, false, false);
 			}
 
 

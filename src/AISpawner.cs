@@ -147,9 +147,9 @@ public class AISpawner : MonoBehaviour
             {
                 WaypointNode currPlayerWnode = waypointManager.GetWaypoint(Player.cTransform.position);
                 List<WaypointNode> wpNodes = waypointManager.GetWaypointsAround(currPlayerWnode);
-                // The int Random.Range excludes its maximum, so the last node is never picked. An
-                // empty list throws here.
-                WaypointNode spawnNode = wpNodes[Random.Range(0, wpNodes.Count - 1)];
+                // The int Random.Range excludes its maximum, so Count lets any node be picked. An empty
+                // list throws here.
+                WaypointNode spawnNode = wpNodes[Random.Range(0, wpNodes.Count)];
 
                 // About 20% of spawns are Alien2 with double attack power.
                 if (Random.value > 0.8f)  //  spawn ogre

@@ -100,9 +100,9 @@ public class IosGame : Singleton<IosGame>
 
             // Cleared first so the list holds only this load's scores.
             IOSScores.Clear();
-            // Positions 1 through 19 are queried. Positions the plugin has no score for come back
+            // Positions 1 through 20 are queried. Positions the plugin has no score for come back
             // null and are skipped.
-            for (int i = 1; i < 20; i = i + 1)
+            for (int i = 1; i <= 20; i = i + 1)
             {
                 GK_Score s = loadedLeaderboard.GetScore(i, GK_TimeSpan.ALL_TIME, GK_CollectionType.GLOBAL);
 

@@ -127,7 +127,7 @@ public class PropsSpawner : MonoBehaviour
 
                 WaypointNode spawnNode = null;
                 if (wpNodes.Count > 0)
-                    spawnNode = wpNodes[Random.Range(0, wpNodes.Count - 1)];
+                    spawnNode = wpNodes[Random.Range(0, wpNodes.Count)];
 
                 if (spawnNode != null)
                 {
@@ -164,7 +164,7 @@ public class PropsSpawner : MonoBehaviour
 
                 WaypointNode spawnNode = null;
                 if (wpNodes.Count > 0)
-                    spawnNode = wpNodes[Random.Range(0, wpNodes.Count - 1)];
+                    spawnNode = wpNodes[Random.Range(0, wpNodes.Count)];
 
                 if (spawnNode != null)
                 {
@@ -198,7 +198,7 @@ public class PropsSpawner : MonoBehaviour
 
                 WaypointNode spawnNode = null;
                 if (wpNodes.Count > 0)
-                    spawnNode = wpNodes[Random.Range(0, wpNodes.Count - 1)];
+                    spawnNode = wpNodes[Random.Range(0, wpNodes.Count)];
 
                 if (spawnNode != null)
                 {

@@ -42,8 +42,8 @@ public class SettingsManager : MonoBehaviour
 
         EQuality = ObscuredPrefs.GetInt("EQuality", 0);
 
-        // Only the toggles are set here. The fog and FxPro component states are not changed at
-        // startup.
+        // Only the toggles are set here; the handlers bound to them (SetQuality, MuteAudio) restore
+        // the fog, FxPro and mute states from the kept values.
         switch (EQuality)
         {
             case 0:

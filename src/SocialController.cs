@@ -238,8 +238,8 @@ public class SocialController : Singleton<SocialController> {
                 }
 
                 NGUITools.SetActive(child, true);
-                // The break runs after the row is added, so indices 0 through 20 can be drawn.
-                if (i >= 20)
+                // The break runs after the row is added, so indices 0 through 19 are drawn.
+                if (i >= 19)
                     break; //only shows the top 20 Google friends
             }
             g.Reposition();

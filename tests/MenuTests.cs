@@ -339,6 +339,12 @@ public class MenuTests : SceneTest
 		Do("tap IosGame SubmitScore 900", "tap IosGame SubmitAchievement ios_rank_2", "tap IosGame Connect", "wait 0.1");
 		Assert.True(Printed("game center: achievement ios_rank_2 completed"));
 		Assert.Equal(900, Get<IosGame>("IosGame").IOSScores[0].LongScore);
+
+		for (int i = 1; i < 21; i++)
+			Do("tap SocialController PostScore " + i, "tap IosGame SubmitScore " + i);
+		Do("tap IosGame Connect");
+		Assert.Equal(20, Get<IosGame>("IosGame").IOSScores.Count);
+		Assert.Equal(20, Get<UIGrid>("TopRuns").transform.childCount);
 	}
 
 	#endregion

@@ -129,6 +129,13 @@ public class RunTests : SceneTest
 		Assert.Equal(AIController.AIState.Dead, enemy.State);
 		Do("wait 3");
 		Assert.False(enemy.gameObject.activeSelf);
+
+		Game.Player.PlayerState = PlayerState.Idle;
+		List<WaypointNode> around = grid.GetWaypointsAround(grid.GetWaypoint(Game.Player.cTransform.position));
+		Spawner.spawnTime = 0.05f;
+		Spawner.monstersToSpawn = 20;
+		Do("wait 1.5");
+		Assert.Contains(Enemies(), e => e.startPos == around[around.Count - 1].Position);
 	}
 
 	/// <summary>The Hp the next hit on the enemy takes off, under the given effects.</summary>
@@ -208,6 +215,16 @@ public class RunTests : SceneTest
 		Start();
 		Assert.Equal(credits, (int)Conf.Credits);
 		Assert.Equal(supplies, Conf.OwnedSupplies.Sum(o => (int)o.Quantity));
+
+		Do("tap GameController StartGame");
+		Spawner.StopSpawn();
+		Game.Player.PlayerState = PlayerState.Idle;
+		WaypointManager grid = Get<WaypointManager>("WaypointManager");
+		List<WaypointNode> free = grid.GetPropsWaypointsAround(grid.GetWaypoint(Game.Player.cTransform.position));
+		Props.timeToSpawnArtifacts = Props.maxHpProps = Props.maxLootProps = 0;
+		Props.maxArtifactsProps = free.Count - 1;
+		Assert.True(RunUntil(() => Props.ArtifactsOnScene == Props.maxArtifactsProps, 30f));
+		Assert.True(free[free.Count - 1].PropsSpawned);
 	}
 
 	// Issue 6, job 5
@@ -429,7 +446,13 @@ public class RunTests : SceneTest
 		Do("wait 0.05");
 		Assert.Equal(2, Spawner.MonstersOnScene);
 		Game.EndGame();
-		Do("wait 6");
+		Do("wait 1.5");
+		AIController leaving = Enemies()[0];
+		Vector3 from = leaving.cTransform.position;
+		Do("wait 0.3");
+		Assert.Equal(AIController.AIState.Despawn, leaving.State);
+		Assert.True(Vector3.Dot((leaving.cTransform.position - from).normalized, (leaving.startPos - from).normalized) > 0.98f);
+		Do("wait 4.2");
 		Assert.Equal(0, Spawner.MonstersOnScene);
 		Assert.Empty(UnityEngine.Object.FindObjectsOfType<AIController>());
 	}
