@@ -83,13 +83,10 @@ namespace Play
 			int hash = name.LastIndexOf('#');
 			if (hash > 0 && int.TryParse(name.Substring(hash + 1), out nth)) name = name.Substring(0, hash);
 			else nth = 1;
-			List<GameObject> found = new List<GameObject>();
-			foreach (bool active in new bool[] { true, false })
-			{
-				if (!active && activeOnly) break;
-				foreach (Transform t in UnityEngine.Object.FindObjectsOfType<Transform>(true))
-					if (t.name == name && t.gameObject.activeInHierarchy == active) found.Add(t.gameObject);
-			}
+			List<GameObject> found = new List<GameObject>(), inactive = new List<GameObject>();
+			foreach (Transform t in UnityEngine.Object.FindObjectsOfType<Transform>(true))
+				if (t.name == name) (t.gameObject.activeInHierarchy ? found : inactive).Add(t.gameObject);
+			if (!activeOnly) found.AddRange(inactive);
 			return nth >= 1 && nth <= found.Count ? found[nth - 1] : null;
 		}
 
@@ -227,12 +224,23 @@ namespace Play
 				|| t.Namespace == "CodeStage.AntiCheat.ObscuredTypes";
 		}
 
+		// Bindings read every frame: each type's member is looked up once.
+		static readonly Dictionary<(Type, string), MemberInfo> readMembers = new Dictionary<(Type, string), MemberInfo>();
+
 		/// <summary>A member's value by name (field or property), for bindings.</summary>
 		public static object Read(object o, string member)
 		{
-			PropertyInfo p = o.GetType().GetProperty(member, BindingFlags.Public | BindingFlags.Instance);
+			Type type = o.GetType();
+			MemberInfo m;
+			if (!readMembers.TryGetValue((type, member), out m))
+			{
+				m = type.GetProperty(member, BindingFlags.Public | BindingFlags.Instance);
+				if (m == null) m = type.GetField(member, BindingFlags.Public | BindingFlags.Instance);
+				readMembers[(type, member)] = m;
+			}
+			PropertyInfo p = m as PropertyInfo;
 			if (p != null) return p.GetValue(o);
-			FieldInfo f = o.GetType().GetField(member, BindingFlags.Public | BindingFlags.Instance);
+			FieldInfo f = m as FieldInfo;
 			return f != null ? f.GetValue(o) : null;
 		}
 

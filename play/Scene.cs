@@ -324,10 +324,7 @@ namespace Play
 				GameObject g = Obj(member, Win(id));
 				if (member.Contains("Sprite")) g.AddComponent<UISprite>();
 				else g.AddComponent<UILabel>();
-				Bind bind = g.AddComponent<Bind>();
-				bind.Source = dialogs;
-				bind.Member = member;
-				bind.Report = true;
+				BindTo(g, dialogs, member).Report = true;
 			}
 		}
 
@@ -342,9 +339,7 @@ namespace Play
 			BoundLabel("RankBonus", menu, menuData, "RankBonusNf");
 			GameObject rankIco = Obj("RankIco", menu);
 			rankIco.AddComponent<UISprite>();
-			Bind bind = rankIco.AddComponent<Bind>();
-			bind.Source = menuData;
-			bind.Member = "CurrentRankIcoStr";
+			BindTo(rankIco, menuData, "CurrentRankIcoStr");
 
 			GameObject holder = Obj("MissionHolder", menu);
 			MissionsTable table = Obj("MissionsTable", Win(DialogController.MISSIONS_DLG)).AddComponent<MissionsTable>();
@@ -673,10 +668,16 @@ namespace Play
 		static UILabel BoundLabel(string name, GameObject parent, Component source, string member)
 		{
 			UILabel label = Label(name, parent);
-			Bind bind = label.gameObject.AddComponent<Bind>();
+			BindTo(label.gameObject, source, member);
+			return label;
+		}
+
+		static Bind BindTo(GameObject g, Component source, string member)
+		{
+			Bind bind = g.AddComponent<Bind>();
 			bind.Source = source;
 			bind.Member = member;
-			return label;
+			return bind;
 		}
 
 		static UISprite Sprite(string name, GameObject parent, string spriteName = "")

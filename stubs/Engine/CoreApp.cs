@@ -31,8 +31,6 @@ namespace UnityEngine
 
 		public static void OpenURL(string url) { StandIn.Print("OpenURL " + url); }
 		public static void LoadLevel(string name) { StandIn.Print("LoadLevel " + name); }
-		public static void LoadLevel(int index) { StandIn.Print("LoadLevel " + index); }
-		public static void Quit() { StandIn.Print("Application.Quit"); }
 	}
 
 	/// <summary>Kept in PlayerPrefs.json under persistentDataPath, written on every change.</summary>
@@ -41,7 +39,6 @@ namespace UnityEngine
 		class Store
 		{
 			public Dictionary<string, int> ints = new Dictionary<string, int>();
-			public Dictionary<string, float> floats = new Dictionary<string, float>();
 			public Dictionary<string, string> strings = new Dictionary<string, string>();
 		}
 
@@ -76,19 +73,14 @@ namespace UnityEngine
 		static void Remove(string key)
 		{
 			Data.ints.Remove(key);
-			Data.floats.Remove(key);
 			Data.strings.Remove(key);
 		}
 
 		public static void SetInt(string key, int value) { Remove(key); Data.ints[key] = value; Save(); }
-		public static void SetFloat(string key, float value) { Remove(key); Data.floats[key] = value; Save(); }
 		public static void SetString(string key, string value) { Remove(key); Data.strings[key] = value ?? ""; Save(); }
 		public static int GetInt(string key, int defaultValue = 0) { int v; return Data.ints.TryGetValue(key, out v) ? v : defaultValue; }
-		public static float GetFloat(string key, float defaultValue = 0f) { float v; return Data.floats.TryGetValue(key, out v) ? v : defaultValue; }
 		public static string GetString(string key, string defaultValue = "") { string v; return Data.strings.TryGetValue(key, out v) ? v : defaultValue; }
-		public static bool HasKey(string key) { return Data.ints.ContainsKey(key) || Data.floats.ContainsKey(key) || Data.strings.ContainsKey(key); }
-		public static void DeleteKey(string key) { Remove(key); Save(); }
-		public static void DeleteAll() { store = new Store(); Save(); }
+		public static bool HasKey(string key) { return Data.ints.ContainsKey(key) || Data.strings.ContainsKey(key); }
 	}
 
 	/// <summary>Files Resources/&lt;path&gt;.* beside the running assembly, as TextAssets.</summary>
@@ -114,11 +106,7 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static void Log(object message) { StandIn.Print(message == null ? "Null" : message.ToString()); }
-		public static void Log(object message, Object context) { Log(message); }
-		public static void LogWarning(object message) { StandIn.Print("Warning: " + message); }
-		public static void LogWarning(object message, Object context) { LogWarning(message); }
 		public static void LogError(object message) { StandIn.Print("Error: " + message); }
-		public static void LogError(object message, Object context) { LogError(message); }
 		public static void LogException(Exception exception) { StandIn.Print("Exception: " + exception); }
 	}
 
@@ -129,28 +117,15 @@ namespace UnityEngine
 		public static void DrawRay(Vector3 from, Vector3 direction) { }
 	}
 
-	public static class Screen
-	{
-		public static int width = 1280;
-		public static int height = 720;
-	}
-
 	public enum KeyCode
 	{
 		None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
 		UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276
 	}
 
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
-
 	public struct Touch
 	{
-		public int fingerId;
-		public Vector2 position;
 		public Vector2 deltaPosition;
-		public float deltaTime;
-		public int tapCount;
-		public TouchPhase phase;
 	}
 
 	/// <summary>A state the caller sets (stand-in-only setters); each "down", "up" and drag lasts one frame.</summary>
@@ -176,10 +151,7 @@ namespace UnityEngine
 		{
 			touches.Clear();
 			Touch t = new Touch();
-			t.position = new Vector2(mousePosition.x, mousePosition.y);
 			t.deltaPosition = delta;
-			t.deltaTime = Time.deltaTime;
-			t.phase = TouchPhase.Moved;
 			touches.Add(t);
 		}
 
@@ -211,7 +183,6 @@ namespace UnityEngine
 	public class SpaceAttribute : PropertyAttribute
 	{
 		public readonly float height;
-		public SpaceAttribute() { height = 8f; }
 		public SpaceAttribute(float height) { this.height = height; }
 	}
 
@@ -219,14 +190,9 @@ namespace UnityEngine
 	public sealed class SerializeField : Attribute { }
 
 	[AttributeUsage(AttributeTargets.Field)]
-	public sealed class HideInInspector : Attribute { }
-
-	[AttributeUsage(AttributeTargets.Field)]
 	public sealed class ColorUsageAttribute : PropertyAttribute
 	{
 		public readonly bool showAlpha, hdr;
-		public ColorUsageAttribute(bool showAlpha) { this.showAlpha = showAlpha; }
-		public ColorUsageAttribute(bool showAlpha, bool hdr) { this.showAlpha = showAlpha; this.hdr = hdr; }
 		public ColorUsageAttribute(bool showAlpha, bool hdr, float minBrightness, float maxBrightness, float minExposureValue, float maxExposureValue)
 		{
 			this.showAlpha = showAlpha;
@@ -237,15 +203,8 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 	public sealed class RequireComponent : Attribute
 	{
-		public Type m_Type0, m_Type1, m_Type2;
+		public Type m_Type0;
 		public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-		public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
-		public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3)
-		{
-			m_Type0 = requiredComponent;
-			m_Type1 = requiredComponent2;
-			m_Type2 = requiredComponent3;
-		}
 	}
 }
 

@@ -78,12 +78,9 @@ namespace UnityEngine
 		public static void Step(float deltaTime)
 		{
 			Time.frameCount++;
-			Time.unscaledDeltaTime = deltaTime;
-			Time.unscaledTime += deltaTime;
-			float dt = deltaTime * Time.timeScale;
-			float target = Time.time + dt;
+			float target = Time.time + deltaTime;
 			Time.time = target;
-			Time.deltaTime = dt;
+			Time.deltaTime = deltaTime;
 			List<Action> due = later;
 			later = new List<Action>();
 			foreach (Action a in due) a();
@@ -96,7 +93,7 @@ namespace UnityEngine
 				World.Broadcast("FixedUpdate");
 			}
 			Time.time = target;
-			Time.deltaTime = dt;
+			Time.deltaTime = deltaTime;
 			World.RunStarts();
 			World.Broadcast("Update");
 			World.TickCoroutines();
@@ -118,19 +115,14 @@ namespace UnityEngine
 	{
 		public static float time { get; internal set; }
 		public static float deltaTime { get; internal set; }
-		public static float unscaledTime { get; internal set; }
-		public static float unscaledDeltaTime { get; internal set; }
 		public static float fixedTime { get; internal set; }
 		public static float fixedDeltaTime = 0.02f;
-		public static float timeScale = 1f;
 		public static int frameCount { get; internal set; }
-		public static float realtimeSinceStartup { get { return unscaledTime; } }
 
 		internal static void ResetClock()
 		{
-			time = deltaTime = unscaledTime = unscaledDeltaTime = fixedTime = 0f;
+			time = deltaTime = fixedTime = 0f;
 			fixedDeltaTime = 0.02f;
-			timeScale = 1f;
 			frameCount = 0;
 		}
 	}
@@ -329,7 +321,7 @@ namespace UnityEngine
 	{
 		static readonly Dictionary<Type, FieldInfo[]> fieldCache = new Dictionary<Type, FieldInfo[]>();
 
-		internal static Object Instantiate(Object original, Transform parent, bool worldStays, bool setPose, Vector3 position, Quaternion rotation)
+		internal static Object Instantiate(Object original, bool setPose, Vector3 position, Quaternion rotation)
 		{
 			if (ReferenceEquals(original, null) || !original.alive)
 				throw new ArgumentException("The Object you want to instantiate is null.");
@@ -356,13 +348,8 @@ namespace UnityEngine
 			}
 
 			Transform t = root.transform, st = srcGo.transform;
-			if (parent != null && !worldStays) t.Reparent(parent, false);
-			else
-			{
-				t.position = st.position;
-				t.rotation = st.rotation;
-				if (parent != null) t.Reparent(parent, true);
-			}
+			t.position = st.position;
+			t.rotation = st.rotation;
 			if (setPose) { t.position = position; t.rotation = rotation; }
 
 			World.RefreshTree(root);
@@ -442,6 +429,13 @@ namespace UnityEngine
 				map[v] = list;
 				foreach (object item in (IList)v) list.Add(CopyValue(item, map));
 				return list;
+			}
+			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(Dictionary<,>))
+			{
+				IDictionary dict = (IDictionary)Activator.CreateInstance(t, t.GetProperty("Comparer").GetValue(v));
+				map[v] = dict;
+				foreach (DictionaryEntry e in (IDictionary)v) dict.Add(CopyValue(e.Key, map), CopyValue(e.Value, map));
+				return dict;
 			}
 			if (t.IsDefined(typeof(SerializableAttribute), false) && t.Assembly == typeof(Object).Assembly)
 			{

@@ -6,8 +6,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
-
 	public class Object
 	{
 		static int nextId;
@@ -34,7 +32,6 @@ namespace UnityEngine
 		public override bool Equals(object other) { return ReferenceEquals(this, other); }
 		public override int GetHashCode() { return instanceId; }
 		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
-		public int GetInstanceID() { return instanceId; }
 
 		internal Object ShallowCopy()
 		{
@@ -45,16 +42,10 @@ namespace UnityEngine
 			return o;
 		}
 
-		public static Object Instantiate(Object original) { return Cloner.Instantiate(original, null, false, false, default(Vector3), default(Quaternion)); }
-		public static Object Instantiate(Object original, Transform parent) { return Cloner.Instantiate(original, parent, false, false, default(Vector3), default(Quaternion)); }
-		public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) { return Cloner.Instantiate(original, parent, instantiateInWorldSpace, false, default(Vector3), default(Quaternion)); }
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Cloner.Instantiate(original, null, false, true, position, rotation); }
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) { return Cloner.Instantiate(original, parent, false, true, position, rotation); }
+		public static Object Instantiate(Object original) { return Cloner.Instantiate(original, false, default(Vector3), default(Quaternion)); }
+		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Cloner.Instantiate(original, true, position, rotation); }
 		public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
-		public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Instantiate((Object)original, parent); }
-		public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object { return (T)Instantiate((Object)original, parent, worldPositionStays); }
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Instantiate((Object)original, position, rotation); }
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object { return (T)Instantiate((Object)original, position, rotation, parent); }
 
 		/// <summary>Destroyed at the end of the frame (after LateUpdate), or t seconds of game time later.</summary>
 		public static void Destroy(Object obj, float t = 0f)
@@ -72,13 +63,6 @@ namespace UnityEngine
 			return null;
 		}
 		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
-		public static Object[] FindObjectsOfType(Type type)
-		{
-			List<Object> list = new List<Object>();
-			foreach (Component c in World.SceneComponents(false))
-				if (type.IsInstanceOfType(c)) list.Add(c);
-			return list.ToArray();
-		}
 		public static T[] FindObjectsOfType<T>(bool includeInactive = false) where T : Object
 		{
 			List<T> list = new List<T>();
@@ -98,8 +82,7 @@ namespace UnityEngine
 		public string tag = "Untagged";
 		public int layer;
 
-		public GameObject() : this("New Game Object") { }
-		public GameObject(string name, params Type[] components)
+		public GameObject(string name)
 		{
 			this.name = name;
 			tr = new Transform();
@@ -107,7 +90,6 @@ namespace UnityEngine
 			this.components.Add(tr);
 			World.Objects.Add(this);
 			World.Components.Add(tr);
-			foreach (Type t in components) AddComponent(t);
 		}
 
 		public Transform transform { get { return tr; } }
@@ -133,8 +115,7 @@ namespace UnityEngine
 		public Component AddComponent(Type type)
 		{
 			foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
-				foreach (Type req in new Type[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-					if (req != null && GetComponent(req) == null) AddComponent(req);
+				if (GetComponent(rc.m_Type0) == null) AddComponent(rc.m_Type0);
 			Component c = (Component)Activator.CreateInstance(type, true);
 			Attach(c);
 			World.Refresh(c);
@@ -163,23 +144,6 @@ namespace UnityEngine
 			foreach (Component c in components) if (c is T) list.Add((T)(object)c);
 			return list.ToArray();
 		}
-		public T GetComponentInChildren<T>(bool includeInactive = false)
-		{
-			T[] all = GetComponentsInChildren<T>(includeInactive);
-			return all.Length > 0 ? all[0] : default(T);
-		}
-		public T[] GetComponentsInChildren<T>(bool includeInactive = false)
-		{
-			List<T> list = new List<T>();
-			Collect(this, list, includeInactive);
-			return list.ToArray();
-		}
-		static void Collect<T>(GameObject g, List<T> list, bool includeInactive)
-		{
-			if (!includeInactive && !g.activeInHierarchy) return;
-			foreach (Component c in g.components) if (c is T) list.Add((T)(object)c);
-			foreach (Transform child in g.transform.children.ToArray()) Collect(child.gameObject, list, includeInactive);
-		}
 		public T GetComponentInParent<T>()
 		{
 			for (Transform t = tr; t != null; t = t.parent)
@@ -193,8 +157,6 @@ namespace UnityEngine
 		/// <summary>Calls the method of that name (any visibility) on every component of this object.</summary>
 		public void SendMessage(string methodName) { World.SendToAll(this, methodName, null, false); }
 		public void SendMessage(string methodName, object value) { World.SendToAll(this, methodName, value, true); }
-		public void SendMessage(string methodName, object value, SendMessageOptions options) { World.SendToAll(this, methodName, value, true); }
-		public void SendMessage(string methodName, SendMessageOptions options) { World.SendToAll(this, methodName, null, false); }
 
 		/// <summary>First active scene object with that name.</summary>
 		public static GameObject Find(string name)
@@ -217,14 +179,10 @@ namespace UnityEngine
 
 		public bool CompareTag(string tag) { return go.tag == tag; }
 		public T GetComponent<T>() { return go.GetComponent<T>(); }
-		public Component GetComponent(Type type) { return go.GetComponent(type); }
 		public T[] GetComponents<T>() { return go.GetComponents<T>(); }
-		public T GetComponentInChildren<T>(bool includeInactive = false) { return go.GetComponentInChildren<T>(includeInactive); }
-		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return go.GetComponentsInChildren<T>(includeInactive); }
 		public T GetComponentInParent<T>() { return go.GetComponentInParent<T>(); }
 		public void SendMessage(string methodName) { go.SendMessage(methodName); }
 		public void SendMessage(string methodName, object value) { go.SendMessage(methodName, value); }
-		public void SendMessage(string methodName, object value, SendMessageOptions options) { go.SendMessage(methodName, value); }
 	}
 
 	public class Behaviour : Component
@@ -235,13 +193,10 @@ namespace UnityEngine
 			get { return isEnabled; }
 			set { if (isEnabled == value) return; isEnabled = value; World.Refresh(this); }
 		}
-		public bool isActiveAndEnabled { get { return isEnabled && go.activeInHierarchy; } }
 	}
 
 	public class MonoBehaviour : Behaviour
 	{
-		public static void print(object message) { Debug.Log(message); }
-
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{
 			if (routine == null) return null;
@@ -255,21 +210,9 @@ namespace UnityEngine
 			co.Advance();
 			return co;
 		}
-		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
-		public Coroutine StartCoroutine(string methodName, object value)
+		public Coroutine StartCoroutine(string methodName)
 		{
-			Coroutine co = StartCoroutine(World.Send(this, methodName, value, value != null, false) as IEnumerator);
-			if (co != null) co.methodName = methodName;
-			return co;
-		}
-		public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
-		public void StopCoroutine(IEnumerator routine)
-		{
-			foreach (Coroutine co in World.Coroutines) if (co.owner == this && co.Root == routine) co.done = true;
-		}
-		public void StopCoroutine(string methodName)
-		{
-			foreach (Coroutine co in World.Coroutines) if (co.owner == this && co.methodName == methodName) co.done = true;
+			return StartCoroutine(World.Send(this, methodName, null, false, false) as IEnumerator);
 		}
 		public void StopAllCoroutines()
 		{
@@ -292,11 +235,8 @@ namespace UnityEngine
 	public class TextAsset : Object
 	{
 		readonly byte[] data;
-		public TextAsset() : this("") { }
-		public TextAsset(string text) { data = System.Text.Encoding.UTF8.GetBytes(text ?? ""); }
 		internal TextAsset(byte[] bytes) { data = bytes; }
 		public string text { get { return System.Text.Encoding.UTF8.GetString(data).TrimStart('\uFEFF'); } }
-		public byte[] bytes { get { return data; } }
 		public override string ToString() { return text; }
 	}
 
@@ -313,8 +253,6 @@ namespace UnityEngine
 	{
 		internal readonly MonoBehaviour owner;
 		internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
-		internal readonly IEnumerator Root;
-		internal string methodName;
 		internal bool done;
 		internal int lastFrame;
 		float resumeAt;
@@ -323,7 +261,6 @@ namespace UnityEngine
 		internal Coroutine(MonoBehaviour owner, IEnumerator routine)
 		{
 			this.owner = owner;
-			Root = routine;
 			stack.Push(routine);
 		}
 

@@ -18,19 +18,18 @@ namespace UnityEngine
 
 		public Ray(Vector3 origin, Vector3 direction) { m_Origin = origin; m_Direction = direction.normalized; }
 
-		public Vector3 origin { get { return m_Origin; } set { m_Origin = value; } }
-		public Vector3 direction { get { return m_Direction; } set { m_Direction = value.normalized; } }
+		public Vector3 origin { get { return m_Origin; } }
+		public Vector3 direction { get { return m_Direction; } }
 		public Vector3 GetPoint(float distance) { return m_Origin + m_Direction * distance; }
 	}
 
 	public struct RaycastHit
 	{
-		internal Vector3 m_Point, m_Normal;
+		internal Vector3 m_Point;
 		internal float m_Distance;
 		internal Collider m_Collider;
 
 		public Vector3 point { get { return m_Point; } }
-		public Vector3 normal { get { return m_Normal; } }
 		public float distance { get { return m_Distance; } }
 		public Collider collider { get { return m_Collider; } }
 		public Transform transform { get { return m_Collider != null ? m_Collider.transform : null; } }
@@ -58,9 +57,9 @@ namespace UnityEngine
 			return transform.position + transform.rotation * Vector3.Scale(local, WorldScale());
 		}
 
-		internal virtual bool RaycastShape(Ray ray, out float distance, out Vector3 normal)
+		internal virtual bool RaycastShape(Ray ray, out float distance)
 		{
-			distance = 0f; normal = Vector3.zero; return false;
+			distance = 0f; return false;
 		}
 
 		internal virtual bool OverlapsSphere(Vector3 center, float radius) { return false; }
@@ -78,9 +77,9 @@ namespace UnityEngine
 			get { Vector3 s = WorldScale(); return radius * Math.Max(s.x, Math.Max(s.y, s.z)); }
 		}
 
-		internal override bool RaycastShape(Ray ray, out float distance, out Vector3 normal)
+		internal override bool RaycastShape(Ray ray, out float distance)
 		{
-			distance = 0f; normal = Vector3.zero;
+			distance = 0f;
 			Vector3 c = WorldCenter;
 			float r = WorldRadius;
 			Vector3 m = ray.origin - c;
@@ -91,7 +90,6 @@ namespace UnityEngine
 			float disc = b * b - cc;
 			if (disc < 0f) return false;
 			distance = -b - (float)Math.Sqrt(disc);
-			normal = (ray.GetPoint(distance) - c).normalized;
 			return true;
 		}
 
@@ -110,9 +108,9 @@ namespace UnityEngine
 		internal Vector3 WorldCenter { get { return WorldPoint(center); } }
 		internal Vector3 HalfExtents { get { return Vector3.Scale(size, WorldScale()) * 0.5f; } }
 
-		internal override bool RaycastShape(Ray ray, out float distance, out Vector3 normal)
+		internal override bool RaycastShape(Ray ray, out float distance)
 		{
-			distance = 0f; normal = Vector3.zero;
+			distance = 0f;
 			Quaternion inv = Quaternion.Inverse(transform.rotation);
 			Vector3 o = inv * (ray.origin - WorldCenter);
 			Vector3 d = inv * ray.direction;
@@ -137,9 +135,6 @@ namespace UnityEngine
 			}
 			// Behind the origin, or the origin is inside the box.
 			if (axis < 0 || tmin < 0f) return false;
-			float di2 = axis == 0 ? d.x : (axis == 1 ? d.y : d.z);
-			Vector3 n = axis == 0 ? Vector3.right : (axis == 1 ? Vector3.up : Vector3.forward);
-			normal = transform.rotation * (di2 > 0f ? -n : n);
 			distance = tmin;
 			return true;
 		}
@@ -214,13 +209,11 @@ namespace UnityEngine
 			foreach (Collider c in Live(layerMask))
 			{
 				float d;
-				Vector3 n;
-				if (!c.RaycastShape(ray, out d, out n) || d > maxDistance) continue;
+				if (!c.RaycastShape(ray, out d) || d > maxDistance) continue;
 				if (found && d >= hitInfo.m_Distance) continue;
 				found = true;
 				hitInfo.m_Distance = d;
 				hitInfo.m_Point = ray.GetPoint(d);
-				hitInfo.m_Normal = n;
 				hitInfo.m_Collider = c;
 			}
 			return found;

@@ -8,8 +8,6 @@ namespace UnityEngine
 	{
 		public float fieldOfView = 60f;
 		public float aspect = 16f / 9f;
-		public float nearClipPlane = 0.3f;
-		public float farClipPlane = 1000f;
 		public int cullingMask = -1;
 		public float depth;
 		// A UI camera is orthographic: its viewport spans 2 * orthographicSize units high.
@@ -57,12 +55,8 @@ namespace UnityEngine
 
 	public class Animator : Behaviour
 	{
-		public float speed = 1f;
-		string currentState;
-		// Replaced, never changed in place, so a copy made by Instantiate never shares a change.
-		Dictionary<string, bool> bools = new Dictionary<string, bool>();
-		List<KeyValuePair<string, string>> events = new List<KeyValuePair<string, string>>();
-
+		readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
+		readonly List<KeyValuePair<string, string>> events = new List<KeyValuePair<string, string>>();
 		List<string> pending = new List<string>();
 
 		/// <summary>
@@ -71,7 +65,7 @@ namespace UnityEngine
 		/// </summary>
 		public void AddEvent(string boolParameter, string message)
 		{
-			events = new List<KeyValuePair<string, string>>(events) { new KeyValuePair<string, string>(boolParameter, message) };
+			events.Add(new KeyValuePair<string, string>(boolParameter, message));
 		}
 
 		public bool GetBool(string name)
@@ -83,11 +77,11 @@ namespace UnityEngine
 		public void SetBool(string name, bool value)
 		{
 			bool was = GetBool(name);
-			bools = new Dictionary<string, bool>(bools) { [name] = value };
+			bools[name] = value;
 			if (was || !value) return;
 			foreach (KeyValuePair<string, string> e in events)
 				if (e.Key == name)
-					pending = new List<string>(pending) { e.Value };
+					pending.Add(e.Value);
 		}
 
 		void LateUpdate()
@@ -98,14 +92,13 @@ namespace UnityEngine
 				gameObject.SendMessage(message);
 		}
 
-		public void CrossFade(string stateName, float transitionDuration) { currentState = stateName; }
+		// Clips are not played here.
+		public void CrossFade(string stateName, float transitionDuration) { }
 	}
 
 	public struct ParticleCollisionEvent
 	{
 		public Vector3 intersection;
-		public Vector3 normal;
-		public Component colliderComponent;
 	}
 
 	/// <summary>
@@ -118,17 +111,12 @@ namespace UnityEngine
 		public int particleCount = 8;
 		public float spreadAngle = 10f;
 		public float range = 50f;
-		public bool isPlaying { get; private set; }
 
-		// Replaced on each cast, never changed in place (see Animator).
+		// The last cast's hits.
 		Dictionary<GameObject, List<ParticleCollisionEvent>> collisions = new Dictionary<GameObject, List<ParticleCollisionEvent>>();
-
-		public void Play() { isPlaying = true; }
-		public void Stop() { isPlaying = false; }
 
 		void OnEnable()
 		{
-			isPlaying = true;
 			Dictionary<GameObject, List<ParticleCollisionEvent>> hits = new Dictionary<GameObject, List<ParticleCollisionEvent>>();
 			List<GameObject> order = new List<GameObject>();
 			for (int i = 0; i < particleCount; i++)
@@ -145,7 +133,7 @@ namespace UnityEngine
 					hits[go] = new List<ParticleCollisionEvent>();
 					order.Add(go);
 				}
-				hits[go].Add(new ParticleCollisionEvent { intersection = hit.point, normal = hit.normal, colliderComponent = hit.collider });
+				hits[go].Add(new ParticleCollisionEvent { intersection = hit.point });
 			}
 			collisions = hits;
 			foreach (GameObject go in order)
@@ -178,7 +166,6 @@ namespace UnityEngine
 
 	public class Texture2D : Texture
 	{
-		public Texture2D() { }
 		public Texture2D(int width, int height) { this.width = width; this.height = height; }
 	}
 
@@ -237,14 +224,9 @@ namespace UnityEngine
 
 	public class LineRenderer : Renderer
 	{
-		Vector3[] positions = new Vector3[2];
+		readonly Vector3[] positions = new Vector3[2];
 
-		public void SetPosition(int index, Vector3 position)
-		{
-			Vector3[] p = (Vector3[])positions.Clone();
-			p[index] = position;
-			positions = p;
-		}
+		public void SetPosition(int index, Vector3 position) { positions[index] = position; }
 
 		public Vector3 GetPosition(int index) { return positions[index]; }
 	}
@@ -256,7 +238,6 @@ namespace UnityEngine
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
-		public float volume = 1f;
 		public float maxDistance = 500f;
 		public AudioRolloffMode rolloffMode = AudioRolloffMode.Logarithmic;
 
