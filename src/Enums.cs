@@ -27,8 +27,7 @@ public enum GameState
 public enum SpawnerState
 {
     Idle,
-    Spawning,
-    Paused
+    Spawning
 }
 
 public enum EffectType

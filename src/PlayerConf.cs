@@ -341,12 +341,7 @@ public class PlayerConf : ISerializable
     /// </summary>
     public ObjectiveProgress GetMissionObjectiveProgress(int missionId, int objectiveId, MissionObjectiveType missionObjectiveType)
     {
-        MissionProgress progress = MissionsProgress.Find(m => m.MissionId == missionId);
-        ObjectiveProgress objective = null;
-        if (progress != null)
-        {
-            objective = progress.ObjectivesProgress.Find(o => o.ObjectiveId == objectiveId);
-        }
+        ObjectiveProgress objective = GetMissionProgress(missionId).ObjectivesProgress.Find(o => o.ObjectiveId == objectiveId);
         return objective ?? new ObjectiveProgress(objectiveId, missionObjectiveType, 0);
     }
 

@@ -42,8 +42,6 @@ public class PlayerController : MonoBehaviour
 
 	private Animator cAnimator;
 
-	private Quaternion rotationTo;
-
 	void Awake()
 	{
 		cTransform = GetComponent<Transform>();
@@ -174,7 +172,7 @@ public class PlayerController : MonoBehaviour
 		if (direction.sqrMagnitude < 0.0001f)
 			return;
 
-		rotationTo = Quaternion.LookRotation(direction);
+		Quaternion rotationTo = Quaternion.LookRotation(direction);
 		cTransform.rotation = Quaternion.Slerp(cTransform.rotation, rotationTo, Time.deltaTime * TurnSpeed);
 	}
 

@@ -23,8 +23,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 
 		public static implicit operator ObscuredInt(int value) { return new ObscuredInt(value); }
 		public static implicit operator int(ObscuredInt o) { return o.Value; }
-		public static ObscuredInt operator ++(ObscuredInt o) { return new ObscuredInt(o.Value + 1); }
-		public static ObscuredInt operator --(ObscuredInt o) { return new ObscuredInt(o.Value - 1); }
 
 		public bool Equals(ObscuredInt other) { return Value == other.Value; }
 		public override bool Equals(object obj) { return obj is ObscuredInt && Equals((ObscuredInt)obj); }

@@ -36,7 +36,6 @@ public class BillingResult
 public class GoogleProductTemplate
 {
 	public string SKU;
-	public string Title;
 	public string Price;
 	public string PriceCurrencyCode;
 }
@@ -61,15 +60,15 @@ public class AndroidInAppPurchaseManager
 	public static event Action<BillingResult> ActionProductPurchased;
 	public static event Action<BillingResult> ActionProductConsumed;
 
-	// sku, title, price: the catalogue the store lists.
+	// sku, price: the catalogue the store lists.
 	static readonly string[,] Catalogue =
 	{
-		{ "iap_1", "Small Credits Pack", "0.99" },
-		{ "iap_2", "Medium Credits Pack", "1.99" },
-		{ "iap_3", "Big Credits Pack", "2.99" },
-		{ "iap_4", "Mega Credits Pack", "5.99" },
-		{ "iap_5", "Double Credits", "2.99" },
-		{ "iap_6", "Double Score", "1.99" },
+		{ "iap_1", "0.99" },    // small credits pack
+		{ "iap_2", "1.99" },    // medium credits pack
+		{ "iap_3", "2.99" },    // big credits pack
+		{ "iap_4", "5.99" },    // mega credits pack
+		{ "iap_5", "2.99" },    // double credits
+		{ "iap_6", "1.99" },    // double score
 	};
 
 	static AndroidInAppPurchaseManager _instance;
@@ -104,7 +103,7 @@ public class AndroidInAppPurchaseManager
 	public AndroidInventory Inventory = new AndroidInventory();
 	public void LoadStore()
 	{
-		Later(() =>
+		StandIn.Later(() =>
 		{
 			Raise(ActionBillingSetupFinished, new BillingResult(0, "Setup successful."));
 		});
@@ -112,15 +111,14 @@ public class AndroidInAppPurchaseManager
 
 	public void RetrieveProducDetails()
 	{
-		Later(() =>
+		StandIn.Later(() =>
 		{
 			Inventory.Products.Clear();
 			for (int i = 0; i < Catalogue.GetLength(0); i++)
 			{
 				Inventory.Products.Add(new GoogleProductTemplate
 				{
-					SKU = Catalogue[i, 0], Title = Catalogue[i, 1],
-					Price = Catalogue[i, 2], PriceCurrencyCode = "USD"
+					SKU = Catalogue[i, 0], Price = Catalogue[i, 1], PriceCurrencyCode = "USD"
 				});
 			}
 			Raise(ActionRetrieveProducsFinished, new BillingResult(0, "Products retrieved."));
@@ -129,7 +127,7 @@ public class AndroidInAppPurchaseManager
 
 	public void Purchase(string SKU)
 	{
-		Later(() =>
+		StandIn.Later(() =>
 		{
 			if (Inventory.Products.Find(p => p.SKU == SKU) == null)
 				Raise(ActionProductPurchased, new BillingResult(BillingResponseCodes.BILLING_RESPONSE_RESULT_ITEM_UNAVAILABLE, "Item unavailable: " + SKU));
@@ -154,7 +152,7 @@ public class AndroidInAppPurchaseManager
 
 	public void Consume(string SKU)
 	{
-		Later(() =>
+		StandIn.Later(() =>
 		{
 			GooglePurchaseTemplate p = Inventory.Purchases.Find(x => x.SKU == SKU);
 			if (p == null)
@@ -170,11 +168,5 @@ public class AndroidInAppPurchaseManager
 	static void Raise(Action<BillingResult> e, BillingResult r)
 	{
 		if (e != null) e(r);
-	}
-
-	// Answers come on the next frame, as the store's do.
-	static void Later(Action a)
-	{
-		StandIn.Later(a);
 	}
 }

@@ -3,6 +3,7 @@
 // row) and come back ranked best first, Rank 1..n. Answers are raised at once through the static events.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using SA.IOSNative.GameKit;
 
@@ -32,8 +33,8 @@ public class ISN_Result
 
 namespace SA.IOSNative.GameKit
 {
-	public enum GK_TimeSpan { TODAY, WEEK, ALL_TIME }
-	public enum GK_CollectionType { GLOBAL, FRIENDS }
+	public enum GK_TimeSpan { ALL_TIME }
+	public enum GK_CollectionType { GLOBAL }
 
 	public class GK_Player
 	{
@@ -68,12 +69,8 @@ namespace SA.IOSNative.GameKit
 
 		List<GK_Score> Ranked()
 		{
-			List<GK_Score> ranked = new List<GK_Score>();
-			foreach (GK_Score s in Reported)
-			{
-				int at = ranked.FindIndex(x => x.LongScore < s.LongScore);
-				ranked.Insert(at < 0 ? ranked.Count : at, s);
-			}
+			// OrderByDescending is a stable sort: ties keep report order.
+			List<GK_Score> ranked = Reported.OrderByDescending(s => s.LongScore).ToList();
 			for (int i = 0; i < ranked.Count; i++) ranked[i].Rank = i + 1;
 			return ranked;
 		}
@@ -205,8 +202,14 @@ public static class GameCenterManager
 
 	public static void LoadScore(string leaderboardId, int from, int to, GK_TimeSpan span, GK_CollectionType collection)
 	{
-		ISN_Result r = Player == null ? new ISN_Result(false, "not signed in") : new ISN_Result(true);
-		if (Player != null) GetLeaderboard(leaderboardId);
+		ISN_Result r;
+		if (Player == null)
+			r = new ISN_Result(false, "not signed in");
+		else
+		{
+			GetLeaderboard(leaderboardId);
+			r = new ISN_Result(true);
+		}
 		if (OnScoresListLoaded != null) OnScoresListLoaded(r);
 	}
 }

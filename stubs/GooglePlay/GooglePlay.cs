@@ -4,6 +4,7 @@
 // and come back ranked best first, Rank 1..n. Answers are raised at once through the static events.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 namespace SA.Common.Pattern
@@ -30,9 +31,9 @@ namespace SA.Common.Pattern
 	}
 }
 
-public enum GPBoardTimeSpan { TODAY, WEEK, ALL_TIME }
-public enum GPCollectionType { GLOBAL, FRIENDS }
-public enum GP_ConnectionResultCode { SUCCESS = 0, SIGN_IN_REQUIRED = 4 }
+public enum GPBoardTimeSpan { ALL_TIME }
+public enum GPCollectionType { GLOBAL }
+public enum GP_ConnectionResultCode { SUCCESS = 0 }
 
 public class GooglePlayResult
 {
@@ -77,7 +78,6 @@ public class GPScore
 	public int Rank;
 	public long LongScore;
 	public string PlayerId;
-	public string LeaderboardId;
 	public GooglePlayerTemplate Player;
 }
 
@@ -94,19 +94,14 @@ public class GPLeaderBoard
 
 	internal void Submit(GooglePlayerTemplate player, long score)
 	{
-		_submitted.Add(new GPScore { LongScore = score, PlayerId = player.playerId, LeaderboardId = Id, Player = player });
+		_submitted.Add(new GPScore { LongScore = score, PlayerId = player.playerId, Player = player });
 	}
 
 	/// <summary>All kept scores, best first, Rank 1..n (ties keep submission order).</summary>
 	public List<GPScore> GetScoresList(GPBoardTimeSpan span, GPCollectionType collection)
 	{
-		List<GPScore> list = new List<GPScore>(_submitted);
-		List<GPScore> ranked = new List<GPScore>();
-		for (int i = 0; i < list.Count; i++)
-		{
-			int at = ranked.FindIndex(s => s.LongScore < list[i].LongScore);
-			ranked.Insert(at < 0 ? ranked.Count : at, list[i]);
-		}
+		// OrderByDescending is a stable sort: ties keep submission order.
+		List<GPScore> ranked = _submitted.OrderByDescending(s => s.LongScore).ToList();
 		for (int i = 0; i < ranked.Count; i++)
 			ranked[i].Rank = i + 1;
 		return ranked;
@@ -221,12 +216,9 @@ public class GooglePlayManager : SA.Common.Pattern.SA_Singleton<GooglePlayManage
 
 public class AndroidMessage
 {
-	public string title;
-	public string message;
-
 	public static AndroidMessage Create(string title, string message)
 	{
 		StandIn.Print(title + " " + message);
-		return new AndroidMessage { title = title, message = message };
+		return new AndroidMessage();
 	}
 }

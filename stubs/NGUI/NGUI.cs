@@ -86,14 +86,13 @@ public class UIGrid : MonoBehaviour
 	public enum Arrangement { Horizontal, Vertical }
 
 	public Arrangement arrangement = Arrangement.Horizontal;
-	/// <summary>Items per row (Horizontal) or column (Vertical); 0 means one line.</summary>
-	public int maxPerLine = 0;
 	public float cellWidth = 200f;
 	public float cellHeight = 200f;
 
 	/// <summary>
-	/// Places the active children in child order: the n-th at column x, row y as
-	/// localPosition (x * cellWidth, -y * cellHeight, z kept). Inactive children are skipped.
+	/// Places the active children in child order in one line: the n-th at column x, row y as
+	/// localPosition (x * cellWidth, -y * cellHeight, z kept), x = n (Horizontal) or y = n (Vertical).
+	/// Inactive children are skipped.
 	/// </summary>
 	public void Reposition()
 	{
@@ -103,13 +102,9 @@ public class UIGrid : MonoBehaviour
 			if (!t.gameObject.activeSelf) continue;
 			t.localPosition = new Vector3(x * cellWidth, -y * cellHeight, t.localPosition.z);
 			if (arrangement == Arrangement.Horizontal)
-			{
-				if (++x >= maxPerLine && maxPerLine > 0) { x = 0; ++y; }
-			}
+				x++;
 			else
-			{
-				if (++y >= maxPerLine && maxPerLine > 0) { y = 0; ++x; }
-			}
+				y++;
 		}
 	}
 }

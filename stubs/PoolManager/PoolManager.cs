@@ -64,11 +64,6 @@ namespace PathologicalGames
 			prefabs[prefab.name] = new PrefabPool { prefab = prefab };
 		}
 
-		public Transform Spawn(string prefabName)
-		{
-			return Spawn(prefabName, (Transform)null);
-		}
-
 		/// <summary>Spawns at local zero under parent (scene root when null).</summary>
 		public Transform Spawn(string prefabName, Transform parent)
 		{

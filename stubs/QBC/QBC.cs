@@ -78,18 +78,19 @@ namespace QBC
 		/// <summary>UTF-8 bytes XOR the key's bytes, Base64-wrapped.</summary>
 		public static string XORencrypt(string text, string key)
 		{
-			byte[] b = Encoding.UTF8.GetBytes(text);
-			byte[] k = Encoding.UTF8.GetBytes(key);
-			for (int i = 0; i < b.Length; i++) b[i] ^= k[i % k.Length];
-			return Convert.ToBase64String(b);
+			return Convert.ToBase64String(Xor(Encoding.UTF8.GetBytes(text), key));
 		}
 
 		public static string XORdecrypt(string text, string key)
 		{
-			byte[] b = Convert.FromBase64String(text);
+			return Encoding.UTF8.GetString(Xor(Convert.FromBase64String(text), key));
+		}
+
+		static byte[] Xor(byte[] b, string key)
+		{
 			byte[] k = Encoding.UTF8.GetBytes(key);
 			for (int i = 0; i < b.Length; i++) b[i] ^= k[i % k.Length];
-			return Encoding.UTF8.GetString(b);
+			return b;
 		}
 	}
 

@@ -22,15 +22,10 @@ public class UIWindow : MonoBehaviour
 		StandIn.Print("window " + WindowId + " shown");
 	}
 
-	public void Hide()
-	{
-		gameObject.SetActive(false);
-	}
-
-	/// <summary>The kit's other hide transition; here the same as Hide.</summary>
+	/// <summary>The kit's other hide transition; here it deactivates the window.</summary>
 	public void HideAlternative()
 	{
-		Hide();
+		gameObject.SetActive(false);
 	}
 }
 
