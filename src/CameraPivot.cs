@@ -37,12 +37,14 @@ public class CameraPivot : MonoBehaviour {
 		#region Mobile input
 
 		// Touch rotates by the finger's own delta; seeing any touch marks the device as
-		// touch-based so release clears the drag.
+		// touch-based so release clears the drag. The pointer that mirrors the finger is taken
+		// as read, so the drag below does not turn the pivot a second time.
 		if(Input.touchCount > 0)
 		{
 			touchSupported = true;
 
 			RotateTransform(Input.GetTouch(0).deltaPosition.x);
+			lastTouchPosition = Input.mousePosition;
 
 			isMouseDown = true;
 
@@ -73,7 +75,7 @@ public class CameraPivot : MonoBehaviour {
 		#endregion
 
 		// Mouse drag uses the pointer delta between frames; on touch devices the mouse position
-		// mirrors the first touch.
+		// mirrors the first touch and its delta is zero here.
 		if(isMouseDown)
 		{
 			Vector3 delta = Input.mousePosition - lastTouchPosition;

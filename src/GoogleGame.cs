@@ -182,7 +182,7 @@ public class GoogleGame : Singleton<GoogleGame>
     {
         if (result.IsSucceeded)
         {
-            Debug.Log("GPG: Score Submited:  " + result.Message + " LeaderboardId: " + result.Leaderboard.Id + " LongScore: " + result.Leaderboard.GetCurrentPlayerScore(GPBoardTimeSpan.ALL_TIME, GPCollectionType.GLOBAL).LongScore);
+            Debug.Log("GPG: Score Submited:  " + result.Message + " LeaderboardId: " + result.Leaderboard.Id + " LongScore: " + result.Leaderboard.GetCurrentPlayerScore(GPBoardTimeSpan.ALL_TIME, GPCollectionType.GLOBAL)?.LongScore);
         }
         else
         {

@@ -98,8 +98,8 @@ public class MissionsTable:	MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Does nothing until InitTable has run. The current mission is checked before completion here,
-	/// which is the reverse of the order in InitTable.
+	/// Does nothing until InitTable has run. A completed mission shows as completed, as in
+	/// InitTable, even while it is still the current one.
 	/// </summary>
 	public void UpdateInfo()
 	{
@@ -111,7 +111,7 @@ public class MissionsTable:	MonoBehaviour
 		for (int i = 0; i < missionItems.Count; i++)
 		{
 			MissionItemUI mission = missionItems[i];
-			if (Singleton<GlobalController>.Instance.PlayerConf.CurrentMissionId == mission.missionId)
+			if (Singleton<GlobalController>.Instance.PlayerConf.CurrentMissionId == mission.missionId && Singleton<GlobalController>.Instance.PlayerConf.GetMissionProgressValue(mission.missionId) < 1.0f)
 			{
 				mission.Locked.SetActive(true);
 				mission.Completed.SetActive(false);

@@ -344,7 +344,7 @@ public class SocialController : Singleton<SocialController> {
         {
             RankItemUI item = child.gameObject.GetComponent<RankItemUI>();
             // Rows that already show an avatar are left as they are.
-            if (!item.AvatarSet && FriendImages.ContainsKey(userID))
+            if (!item.AvatarSet && item.UserId == userID && FriendImages.ContainsKey(userID))
             {
                 item.AvatarSet = true;
                 item.Avatar.mainTexture = FriendImages[userID];

@@ -63,10 +63,9 @@ public class WaypointManager : MonoBehaviour {
 		/// edge nodes.
 		/// </summary>
 		public WaypointNode GetWaypoint(Vector3 worldPosition) {
-			// This uses the world origin, not transform.position, so lookups line up with
-			// CreateGrid only while the manager sits at x = 0, z = 0.
-			float percentX = (worldPosition.x + gridWorldSize.x / 2) / gridWorldSize.x;
-			float percentY = (worldPosition.z + gridWorldSize.y / 2) / gridWorldSize.y;
+			// Measured from transform.position, the grid's centre in CreateGrid.
+			float percentX = (worldPosition.x - transform.position.x + gridWorldSize.x / 2) / gridWorldSize.x;
+			float percentY = (worldPosition.z - transform.position.z + gridWorldSize.y / 2) / gridWorldSize.y;
 			percentX = Mathf.Clamp01(percentX);
 			percentY = Mathf.Clamp01(percentY);
 			// With 17 cells, percentX 0.5 gives round(16 * 0.5) = node 8.
@@ -98,8 +97,8 @@ public class WaypointManager : MonoBehaviour {
 			
 			if (walkables.Count > 0) {
 				currWaypoint = walkables[UnityEngine.Random.Range(0, walkables.Count)];
-			} else {
-				// If no neighbour is walkable, walkeds is empty and walkeds[0] throws.
+			} else if (walkeds.Count > 0) {
+				// If no neighbour is walkable, the current node is returned and the walker stays.
 				walkeds.Sort((unit1, unit2) => unit1.WalkedTimes.CompareTo(unit2.WalkedTimes));
 				currWaypoint = walkeds[0];
 			}

@@ -321,6 +321,14 @@ public class MenuTests : SceneTest
 		Assert.Equal("4200", Label("HighScores/RankItem(Clone)/Score"));
 		Assert.Equal("Player", Label("TopRuns/RankItem(Clone)/Name"));
 		Assert.Equal("4200", Label("TopRuns/RankItem(Clone)/Score"));
+		// A friend's picture that comes after the rows are drawn goes to that friend's row alone.
+		SocialController social = Singleton<SocialController>.Instance;
+		social.Scores.Add(new System.Collections.Generic.Dictionary<string, object> { { "score", 100L }, { "user", new System.Collections.Generic.Dictionary<string, object> { { "id", "friend" }, { "name", "Friend" } } } });
+		social.RedrawFbUI();
+		Texture picture = new Texture2D(1, 1);
+		social.FriendImages["friend"] = picture;
+		social.UpdateFbAvatars("friend");
+		Assert.Equal(new[] { false, true }, social.HighScoresHolder.transform.Cast<Transform>().Select(row => row.GetComponent<RankItemUI>().Avatar.mainTexture == picture));
 
 		Do("tap StoreProxy UpdateStoreObjects", "tap MenuData ShowStore");
 		Assert.True(Active("FbShare"));

@@ -339,6 +339,15 @@ public class RunTests : SceneTest
 		Do("wait 5");
 		Assert.True(OffWaypoint(pivot) < off - 5f, off + " -> " + OffWaypoint(pivot));
 		Assert.True(Vector3.Distance(pivot.position - pivot.forward * 10f + Vector3.up * 6f, cam.position) < 0.01f);
+
+		// On a touch device the pointer mirrors the finger: the swipe still turns the pivot once.
+		before = pivot.forward;
+		Input.SetButtonDown("Fire1");
+		Input.SetMousePosition(new Vector3(900f, 0f, 0f));
+		Do("drag 0");
+		Input.SetMousePosition(new Vector3(1350f, 0f, 0f));
+		Do("drag 450");
+		Assert.Equal(90f, Turn(before, pivot.forward), 2);
 	}
 
 	// Issue 6, job 9
@@ -610,5 +619,23 @@ public class RunTests : SceneTest
 			Assert.DoesNotContain(to, walked);
 			walked.Add(to);
 		}
+
+		// Walled in on every side, the player stays on its node.
+		WaypointManager grid = Get<WaypointManager>("WaypointManager");
+		WaypointNode at = Game.Player.currentWaypoint;
+		foreach (WaypointNode node in grid.GetWaypointsAround(at))
+			node.Walkable = false;
+		Do("wait 3");
+		Assert.Same(at, Game.Player.currentWaypoint);
+
+		// A grid placed away from the origin maps a position to the node there.
+		GameObject go = new GameObject("OffOrigin");
+		go.SetActive(false);
+		go.transform.position = new Vector3(100f, 0f, 50f);
+		WaypointManager moved = go.AddComponent<WaypointManager>();
+		moved.gridWorldSize = new Vector2(40f, 40f);
+		moved.nodeRadius = 2f;
+		go.SetActive(true);
+		Assert.Equal(new Vector3(94f, 0f, 56f), moved.GetWaypoint(new Vector3(94f, 0f, 56f)).Position);
 	}
 }
