@@ -137,7 +137,7 @@ public class IosGame : Singleton<IosGame>
         {
             GK_Score s = result.Leaderboard.GetCurrentPlayerScore(GK_TimeSpan.ALL_TIME, GK_CollectionType.GLOBAL);
 
-            Debug.Log("Game Center: Score Submited - " + s.LongScore + " Rank:" + s.Rank);
+            Debug.Log("Game Center: Score Submited - " + s?.LongScore + " Rank:" + s?.Rank);
 
         }
         else
@@ -165,7 +165,7 @@ public class IosGame : Singleton<IosGame>
         {
             GK_Score s = result.Leaderboard.GetCurrentPlayerScore(GK_TimeSpan.ALL_TIME, GK_CollectionType.GLOBAL);
 
-            Debug.Log("Game Center: Leaderboard " + s.LeaderboardId + " Score: " + s.LongScore + " Rank:" + s.Rank);
+            Debug.Log("Game Center: Leaderboard " + s?.LeaderboardId + " Score: " + s?.LongScore + " Rank:" + s?.Rank);
 
             // Requests ranks 1 through 20, all time, global collection.
             GameCenterManager.LoadScore(LEADERBOARD, 1, 20, GK_TimeSpan.ALL_TIME, GK_CollectionType.GLOBAL);

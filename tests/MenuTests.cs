@@ -344,6 +344,8 @@ public class MenuTests : SceneTest
 		Assert.True(Printed("twitter post: I just scored 4200 points"));
 		Assert.Equal(7300, Global.PlayerCredits);
 
+		// A player with no Game Center score yet still gets the board's scores loaded at sign-in.
+		Assert.True(Printed("Game Center: Scores loaded"));
 		Do("tap IosGame SubmitScore 900", "tap IosGame SubmitAchievement ios_rank_2", "tap IosGame Connect", "wait 0.1");
 		Assert.True(Printed("game center: achievement ios_rank_2 completed"));
 		Assert.Equal(900, Get<IosGame>("IosGame").IOSScores[0].LongScore);

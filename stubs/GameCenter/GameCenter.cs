@@ -82,12 +82,11 @@ namespace SA.IOSNative.GameKit
 			return position >= 1 && position <= ranked.Count ? ranked[position - 1] : null;
 		}
 
-		/// <summary>The local player's best row; a score of 0 with Rank 0 when the player has reported nothing.</summary>
+		/// <summary>The local player's best row; null when the player has reported nothing.</summary>
 		public GK_Score GetCurrentPlayerScore(GK_TimeSpan span, GK_CollectionType collection)
 		{
 			GK_Player me = GameCenterManager.Player;
-			GK_Score best = Ranked().Find(s => s.Player == me);
-			return best ?? new GK_Score { Rank = 0, LongScore = 0, LeaderboardId = Id, Player = me };
+			return Ranked().Find(s => s.Player == me);
 		}
 	}
 
