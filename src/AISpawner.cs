@@ -157,7 +157,7 @@ public class AISpawner : MonoBehaviour
                     AIController npc = PoolManager.Pools["CharacterPool"].Spawn("Alien2", 
                         spawnNode.Position, Quaternion.identity).GetComponent<AIController>();
                     npc.Hp = Random.Range(minHp, maxHp);
-                    npc.attackPower = (attackPower * 2);
+                    npc.attackPower = attackPower * 2;
                     npc.Target = Player;
                     npc.startPos = spawnNode.Position;
                     npc.State = AIController.AIState.Init;

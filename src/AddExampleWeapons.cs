@@ -41,7 +41,7 @@ public class AddExampleWeapons : MonoBehaviour
             return;
         }
 
-        UIPanel parentPanel = (weaponSwitch.transform).GetComponent<UIPanel>();
+        UIPanel parentPanel = weaponSwitch.transform.GetComponent<UIPanel>();
 
         if (tip != null && parentPanel != null)
         {

@@ -77,16 +77,16 @@ public class GameController : Singleton<GameController>
 	{
 		PlayerConf playerConf = Singleton<GlobalController>.Instance.PlayerConf;
 
-		PlayerModel = Singleton<GlobalController>.Instance.GetPlayerModel((int)playerConf.SelectedHero);
-		WeaponModel weaponModel = Singleton<GlobalController>.Instance.GetWeaponModel((int)playerConf.SelectedWeapon);
+		PlayerModel = Singleton<GlobalController>.Instance.GetPlayerModel(playerConf.SelectedHero);
+		WeaponModel weaponModel = Singleton<GlobalController>.Instance.GetWeaponModel(playerConf.SelectedWeapon);
 		HeroUpgrade heroUpgrade = playerConf.GetHeroUpgrade(PlayerModel.Id);
 		WeaponUpgrade weaponUpgrade = playerConf.GetWeaponUpgrade(weaponModel.Id);
 
 		// Same base * (1 + level) scaling the hero and weapon screens show.
-		MaxHp = PlayerModel.BaseHp * (1f + (float)heroUpgrade.Health);
-		Defence = PlayerModel.BaseDef * (1f + (float)heroUpgrade.Defense);
-		WeaponDamage = weaponModel.BaseDamage * (1f + (float)weaponUpgrade.Power);
-		WeaponRange = weaponModel.BaseRange * (1f + (float)weaponUpgrade.Range);
+		MaxHp = PlayerModel.BaseHp * (1f + heroUpgrade.Health);
+		Defence = PlayerModel.BaseDef * (1f + heroUpgrade.Defense);
+		WeaponDamage = weaponModel.BaseDamage * (1f + weaponUpgrade.Power);
+		WeaponRange = weaponModel.BaseRange * (1f + weaponUpgrade.Range);
 
 		Hp = MaxHp;
 		Score = 0;
@@ -180,8 +180,8 @@ public class GameController : Singleton<GameController>
 	/// </summary>
 	public void AddIgPrecalculatedReward(int points, int credits)
 	{
-		Score = (int)Score + points;
-		Credits = (int)Credits + credits;
+		Score = Score + points;
+		Credits = Credits + credits;
 
 		if (credits != 0)
 			Singleton<GlobalController>.Instance.AddCredits(credits);
@@ -193,7 +193,7 @@ public class GameController : Singleton<GameController>
 		if (GameState != GameState.Play)
 			return;
 
-		Hp = Mathf.Clamp((float)Hp + hp, 0f, (float)MaxHp);
+		Hp = Mathf.Clamp(Hp + hp, 0f, MaxHp);
 	}
 
 	/// <summary>
@@ -205,9 +205,9 @@ public class GameController : Singleton<GameController>
 		if (GameState != GameState.Play)
 			return;
 
-		Hp = Mathf.Clamp((float)Hp - damage * (1f - Mathf.Clamp01((float)Defence)), 0f, (float)MaxHp);
+		Hp = Mathf.Clamp(Hp - damage * (1f - Mathf.Clamp01(Defence)), 0f, MaxHp);
 
-		if ((float)Hp <= 0f)
+		if (Hp <= 0f)
 			EndGame();
 	}
 
@@ -227,12 +227,12 @@ public class GameController : Singleton<GameController>
 		PropsSpawner.StopSpawn();
 		Singleton<IngameSupplyManager>.Instance.Reset();
 
-		Singleton<GlobalController>.Instance.PlayerConf.AddPlayerScore((int)Score);
-		Singleton<GlobalController>.Instance.tmpBestScore = (int)Score;
+		Singleton<GlobalController>.Instance.PlayerConf.AddPlayerScore(Score);
+		Singleton<GlobalController>.Instance.tmpBestScore = Score;
 		Singleton<GlobalController>.Instance.SaveState();
 
 		// PostScore reads the saved best score, so it comes after AddPlayerScore.
-		Singleton<SocialController>.Instance.PostScore((int)Score);
+		Singleton<SocialController>.Instance.PostScore(Score);
 		MenuData.EndGameShown();
 	}
 

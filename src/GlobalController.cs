@@ -90,7 +90,7 @@ public class GlobalController : Singleton<GlobalController>
 
     public int PlayerCredits
     {
-        get { return (int)PlayerConf.Credits; }
+        get { return PlayerConf.Credits; }
     }
 
     /// <summary>
@@ -98,7 +98,7 @@ public class GlobalController : Singleton<GlobalController>
     /// </summary>
     public void AddCredits(int credits)
     {
-        PlayerConf.Credits = (int)PlayerConf.Credits + credits;
+        PlayerConf.Credits = PlayerConf.Credits + credits;
         SaveState();
     }
 
@@ -107,7 +107,7 @@ public class GlobalController : Singleton<GlobalController>
     /// </summary>
     public void MinusCredits(int credits)
     {
-        PlayerConf.Credits = (int)PlayerConf.Credits - credits;
+        PlayerConf.Credits = PlayerConf.Credits - credits;
         SaveState();
     }
 

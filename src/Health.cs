@@ -81,7 +81,7 @@ public class Health : MonoBehaviour
         // for destruction.
         if (Hitsound.Length > 0)
         {
-            audioSource.GetComponent<AudioSource>().maxDistance = 200;
+            audioSource.maxDistance = 200;
             audioSource.clip = Hitsound[Random.Range(0, Hitsound.Length)];
             audioSource.Play();
         }
@@ -90,7 +90,7 @@ public class Health : MonoBehaviour
     {
         if (DeadbodyExplosion)
         {
-            GameObject dbody = Instantiate(DeadbodyExplosion, Oldbody.transform.position, Oldbody.transform.rotation) as GameObject;
+            GameObject dbody = Instantiate(DeadbodyExplosion, Oldbody.transform.position, Oldbody.transform.rotation);
             Destroy(dbody, 3);
         }
 
@@ -109,7 +109,7 @@ public class Health : MonoBehaviour
 
         if (Deadbody)
         {
-            GameObject dbody = Instantiate(Deadbody, Oldbody.transform.position, Oldbody.transform.rotation) as GameObject;
+            GameObject dbody = Instantiate(Deadbody, Oldbody.transform.position, Oldbody.transform.rotation);
             CopyTransformsRecurse(Oldbody.transform, dbody);
             Destroy(dbody, 3);
         }

@@ -37,7 +37,7 @@ public class IngameSupplyManager : Singleton<IngameSupplyManager> {
 		
 		for(int i = 0; i < Singleton<GlobalController>.Instance.PlayerConf.OwnedSupplies.Count; i++)
 		{
-			if((int)Singleton<GlobalController>.Instance.PlayerConf.OwnedSupplies[i].Quantity > 0)
+			if(Singleton<GlobalController>.Instance.PlayerConf.OwnedSupplies[i].Quantity > 0)
 			{
 				GameObject go = NGUITools.AddChild(IngameSuppliesGrid.gameObject, IngameSupplyPrefab);
 				IngameSupply item = go.GetComponent<IngameSupply>();

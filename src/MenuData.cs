@@ -21,7 +21,7 @@ public class MenuData : MonoBehaviour
 		            {
 		                return "0";
 		            } else{
-		                return FormatNumber(System.Convert.ToDouble(Singleton<GlobalController>.Instance.PlayerCredits));
+		                return FormatNumber(Singleton<GlobalController>.Instance.PlayerCredits);
 		                
 		            }
 				}

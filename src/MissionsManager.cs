@@ -246,7 +246,7 @@ public class MissionsManager: Singleton<MissionsManager>
 		else
 		{
 			// Passes the shortfall, e.g. a price of 500 with 320 credits gives 180.
-			StoreProxy.ShowInsufficientFunds(mission_info.SkipPrice - (int)Singleton<GlobalController>.Instance.PlayerConf.Credits);
+			StoreProxy.ShowInsufficientFunds(mission_info.SkipPrice - Singleton<GlobalController>.Instance.PlayerConf.Credits);
 		}
 	}
 }

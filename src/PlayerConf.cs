@@ -131,7 +131,7 @@ public class PlayerConf : ISerializable
 
     public int GetPlayerScore()
     {
-        return (int)TotalScore;
+        return TotalScore;
     }
 
     /// <summary>
@@ -139,8 +139,8 @@ public class PlayerConf : ISerializable
     /// </summary>
     public void AddPlayerScore(int score)
     {
-        TotalScore = (int)TotalScore + score;
-        if (score > (int)BestScore)
+        TotalScore = TotalScore + score;
+        if (score > BestScore)
         {
             BestScore = score;
         }
@@ -206,7 +206,7 @@ public class PlayerConf : ISerializable
             owned = new SupplyOwned(supplyId);
             OwnedSupplies.Add(owned);
         }
-        owned.Quantity = (int)owned.Quantity + quantity;
+        owned.Quantity = owned.Quantity + quantity;
     }
 
     /// <summary>
@@ -215,9 +215,9 @@ public class PlayerConf : ISerializable
     public void UseSupply(int supplyId)
     {
         SupplyOwned owned = OwnedSupplies.Find(s => s.SupplyId == supplyId);
-        if (owned != null && (int)owned.Quantity > 0)
+        if (owned != null && owned.Quantity > 0)
         {
-            owned.Quantity = (int)owned.Quantity - 1;
+            owned.Quantity = owned.Quantity - 1;
         }
     }
 

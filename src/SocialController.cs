@@ -127,9 +127,9 @@ public class SocialController : Singleton<SocialController> {
 
         // The Facebook post happens only when the best score beats the stored FbScore. The Google
         // submission uses the passed score whenever Google Play is connected.
-        if (Facebook.Unity.FB.IsLoggedIn && (int)GlobalController.Instance.PlayerConf.BestScore > (int)GlobalController.Instance.PlayerConf.FbScore)
+        if (Facebook.Unity.FB.IsLoggedIn && GlobalController.Instance.PlayerConf.BestScore > GlobalController.Instance.PlayerConf.FbScore)
         {
-            FBShare.PostScore((int)GlobalController.Instance.PlayerConf.BestScore, null);            
+            FBShare.PostScore(GlobalController.Instance.PlayerConf.BestScore, null);            
         }
 
         if (IsGCLogin)
@@ -425,7 +425,7 @@ public class SocialController : Singleton<SocialController> {
         
         if (Facebook.Unity.FB.IsLoggedIn)
         {
-            Debug.Log(("FB: Already logged in"));
+            Debug.Log("FB: Already logged in");
             // A restored session goes through the same path as a fresh login, so the connect
             // reward check and the Graph requests run then too.
             OnLoginComplete();

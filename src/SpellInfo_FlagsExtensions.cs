@@ -8,7 +8,7 @@ public static class SpellInfo_FlagsExtensions
     {
         try
         {
-            return (((int)type & (int)value) == (int)value);
+            return ((type & value) == value);
         }
         catch
         {
@@ -23,7 +23,7 @@ public static class SpellInfo_FlagsExtensions
     {
         try
         {
-            return (int)type == (int)value;
+            return type == value;
         }
         catch
         {

@@ -64,7 +64,7 @@ public class StoreItem : MonoBehaviour
 		{
 			// The shortfall is taken from PlayerConf.Credits, while the check above uses
 			// PlayerCredits.
-			StoreProxy.ShowInsufficientFunds(upgradeCost - (int)Singleton<GlobalController>.Instance.PlayerConf.Credits);
+			StoreProxy.ShowInsufficientFunds(upgradeCost - Singleton<GlobalController>.Instance.PlayerConf.Credits);
 		}
 	}
 	
@@ -78,7 +78,7 @@ public class StoreItem : MonoBehaviour
 		}
 		else
 		{
-			StoreProxy.ShowInsufficientFunds(SupplyModel.Price - (int)Singleton<GlobalController>.Instance.PlayerConf.Credits);
+			StoreProxy.ShowInsufficientFunds(SupplyModel.Price - Singleton<GlobalController>.Instance.PlayerConf.Credits);
 		}
 	}
 	

@@ -84,7 +84,7 @@ public class UIModelsManager : MonoBehaviour {
     public bool CanHeroBeSelected {
         get {
             if (Application.isPlaying)
-                return Singleton<GlobalController>.Instance.PlayerConf.IsHeroUnlocked(selectedHeroId) && (int)Singleton<GlobalController>.Instance.PlayerConf.SelectedHero != selectedHeroId;
+                return Singleton<GlobalController>.Instance.PlayerConf.IsHeroUnlocked(selectedHeroId) && Singleton<GlobalController>.Instance.PlayerConf.SelectedHero != selectedHeroId;
             else
                 return false;
         }
@@ -93,7 +93,7 @@ public class UIModelsManager : MonoBehaviour {
     public bool IsHeroSelected {
         get {
             if (Application.isPlaying)
-                return (int)Singleton<GlobalController>.Instance.PlayerConf.SelectedHero == selectedHeroId;
+                return Singleton<GlobalController>.Instance.PlayerConf.SelectedHero == selectedHeroId;
             else
                 return true;
         }
@@ -142,7 +142,7 @@ public class UIModelsManager : MonoBehaviour {
     public bool CanWeaponBeSelected {
         get {
             if (Application.isPlaying)
-                return Singleton<GlobalController>.Instance.PlayerConf.IsWeaponUnlocked(selectedWeaponId) && (int)Singleton<GlobalController>.Instance.PlayerConf.SelectedWeapon != selectedWeaponId;
+                return Singleton<GlobalController>.Instance.PlayerConf.IsWeaponUnlocked(selectedWeaponId) && Singleton<GlobalController>.Instance.PlayerConf.SelectedWeapon != selectedWeaponId;
             else
                 return false;
         }
@@ -151,7 +151,7 @@ public class UIModelsManager : MonoBehaviour {
     public bool IsWeaponSelected {
         get {
             if (Application.isPlaying)
-                return (int)Singleton<GlobalController>.Instance.PlayerConf.SelectedWeapon == selectedWeaponId;
+                return Singleton<GlobalController>.Instance.PlayerConf.SelectedWeapon == selectedWeaponId;
             else
                 return true;
         }
@@ -173,8 +173,8 @@ public class UIModelsManager : MonoBehaviour {
     public void ResetHeroesView() {
         ResetModels();
 
-        this.selectedHeroId = (int)Singleton<GlobalController>.Instance.PlayerConf.SelectedHero;
-        this.selectedWeaponId = (int)Singleton<GlobalController>.Instance.PlayerConf.SelectedWeapon;
+        this.selectedHeroId = Singleton<GlobalController>.Instance.PlayerConf.SelectedHero;
+        this.selectedWeaponId = Singleton<GlobalController>.Instance.PlayerConf.SelectedWeapon;
 
         this.selectedHeroUpgrade = Singleton<GlobalController>.Instance.PlayerConf.GetHeroUpgrade(selectedHeroId);
         this.selectedWeaponUpgrade = Singleton<GlobalController>.Instance.PlayerConf.GetWeaponUpgrade(selectedWeaponId);
@@ -224,15 +224,15 @@ public class UIModelsManager : MonoBehaviour {
 
     public void UnlockHero() {
 
-        // The price check and the shortfall both use the same truncated int value of credits.
-        if ((int)Singleton<GlobalController>.Instance.PlayerConf.Credits >= Singleton<GlobalController>.Instance.GetPlayerModel(selectedHeroId).UnlockPrice) {
+        // The price check and the shortfall both read PlayerConf.Credits.
+        if (Singleton<GlobalController>.Instance.PlayerConf.Credits >= Singleton<GlobalController>.Instance.GetPlayerModel(selectedHeroId).UnlockPrice) {
             Singleton<GlobalController>.Instance.MinusCredits(Singleton<GlobalController>.Instance.GetPlayerModel(selectedHeroId).UnlockPrice);
             Singleton<GlobalController>.Instance.PlayerConf.UnlockHero(selectedHeroId);
             Singleton<GlobalController>.Instance.SaveState();
 
             UpdateHeroStats();
         } else {
-            StoreProxy.ShowInsufficientFunds(Singleton<GlobalController>.Instance.GetPlayerModel(selectedHeroId).UnlockPrice - (int)Singleton<GlobalController>.Instance.PlayerConf.Credits);
+            StoreProxy.ShowInsufficientFunds(Singleton<GlobalController>.Instance.GetPlayerModel(selectedHeroId).UnlockPrice - Singleton<GlobalController>.Instance.PlayerConf.Credits);
         }
 
 
@@ -266,7 +266,7 @@ public class UIModelsManager : MonoBehaviour {
                 // 0.1: at 0 it costs 500, at 0.3 it costs 2000, at 0.9 it costs 5000. RoundToInt
                 // absorbs float drift from the repeated += 0.1f, so 0.3 stored as 0.30000001 still
                 // prices as 2000.
-                if (Mathf.RoundToInt((selectedHeroUpgrade.Health*10)+1)*500 <= (int)Singleton<GlobalController>.Instance.PlayerConf.Credits) {
+                if (Mathf.RoundToInt((selectedHeroUpgrade.Health*10)+1)*500 <= Singleton<GlobalController>.Instance.PlayerConf.Credits) {
                     Singleton<GlobalController>.Instance.MinusCredits(Mathf.RoundToInt((selectedHeroUpgrade.Health * 10) + 1) * 500);
                     // The increment happens only after credits are taken, and the record is
                     // written back and saved before the screen refreshes, so the shown price
@@ -279,11 +279,11 @@ public class UIModelsManager : MonoBehaviour {
                 }else {
                    // The store is told the shortfall: price minus current credits, which is always
                    // positive on this branch.
-                   StoreProxy.ShowInsufficientFunds(Mathf.RoundToInt((selectedHeroUpgrade.Health * 10) + 1) * 500 - (int)Singleton<GlobalController>.Instance.PlayerConf.Credits);
+                   StoreProxy.ShowInsufficientFunds(Mathf.RoundToInt((selectedHeroUpgrade.Health * 10) + 1) * 500 - Singleton<GlobalController>.Instance.PlayerConf.Credits);
                 }
                 break;
             case 2:
-                if (Mathf.RoundToInt((selectedHeroUpgrade.Defense*10)+1)*500 <= (int)Singleton<GlobalController>.Instance.PlayerConf.Credits) {
+                if (Mathf.RoundToInt((selectedHeroUpgrade.Defense*10)+1)*500 <= Singleton<GlobalController>.Instance.PlayerConf.Credits) {
                     Singleton<GlobalController>.Instance.MinusCredits(Mathf.RoundToInt((selectedHeroUpgrade.Defense * 10) + 1) * 500);
                     selectedHeroUpgrade.Defense += 0.1f;
                     Singleton<GlobalController>.Instance.PlayerConf.UpdateHeroUpgrade(selectedHeroUpgrade);
@@ -291,7 +291,7 @@ public class UIModelsManager : MonoBehaviour {
 
                     UpdateHeroStats();
                 }else {
-                    StoreProxy.ShowInsufficientFunds(Mathf.RoundToInt((selectedHeroUpgrade.Defense * 10) + 1) * 500 - (int)Singleton<GlobalController>.Instance.PlayerConf.Credits);
+                    StoreProxy.ShowInsufficientFunds(Mathf.RoundToInt((selectedHeroUpgrade.Defense * 10) + 1) * 500 - Singleton<GlobalController>.Instance.PlayerConf.Credits);
                 }
                 break;
         }
@@ -320,14 +320,14 @@ public class UIModelsManager : MonoBehaviour {
     }
 
     public void UnlockWeapon() {
-        if ((int)Singleton<GlobalController>.Instance.PlayerConf.Credits >= Singleton<GlobalController>.Instance.GetWeaponModel(selectedWeaponId).UnlockPrice) {
+        if (Singleton<GlobalController>.Instance.PlayerConf.Credits >= Singleton<GlobalController>.Instance.GetWeaponModel(selectedWeaponId).UnlockPrice) {
             Singleton<GlobalController>.Instance.MinusCredits(Singleton<GlobalController>.Instance.GetWeaponModel(selectedWeaponId).UnlockPrice);
             Singleton<GlobalController>.Instance.PlayerConf.UnlockWeapon(selectedWeaponId);
             Singleton<GlobalController>.Instance.SaveState();
 
             UpdateWeaponStats();
         } else {
-            StoreProxy.ShowInsufficientFunds(Singleton<GlobalController>.Instance.GetWeaponModel(selectedWeaponId).UnlockPrice - (int)Singleton<GlobalController>.Instance.PlayerConf.Credits);
+            StoreProxy.ShowInsufficientFunds(Singleton<GlobalController>.Instance.GetWeaponModel(selectedWeaponId).UnlockPrice - Singleton<GlobalController>.Instance.PlayerConf.Credits);
         }
     }
 
@@ -357,7 +357,7 @@ public class UIModelsManager : MonoBehaviour {
     private void UpgradeWeaponStats(int type) {
         switch (type) {
             case 1:
-                if (Mathf.RoundToInt((selectedWeaponUpgrade.Power * 10) + 1)*500 <= (int)Singleton<GlobalController>.Instance.PlayerConf.Credits) {
+                if (Mathf.RoundToInt((selectedWeaponUpgrade.Power * 10) + 1)*500 <= Singleton<GlobalController>.Instance.PlayerConf.Credits) {
                     Singleton<GlobalController>.Instance.MinusCredits(Mathf.RoundToInt((selectedWeaponUpgrade.Power * 10) + 1) * 500);
                     selectedWeaponUpgrade.Power += 0.1f;
                     Singleton<GlobalController>.Instance.PlayerConf.UpdateWeaponUpgrade(selectedWeaponUpgrade);
@@ -365,11 +365,11 @@ public class UIModelsManager : MonoBehaviour {
 
                     UpdateWeaponStats();
                 } else {
-                    StoreProxy.ShowInsufficientFunds(Mathf.RoundToInt((selectedWeaponUpgrade.Power * 10) + 1) * 500-(int)Singleton<GlobalController>.Instance.PlayerConf.Credits);
+                    StoreProxy.ShowInsufficientFunds(Mathf.RoundToInt((selectedWeaponUpgrade.Power * 10) + 1) * 500-Singleton<GlobalController>.Instance.PlayerConf.Credits);
                 }
                 break;
             case 2:
-                if (Mathf.RoundToInt((selectedWeaponUpgrade.Range * 10) + 1)*500 <= (int)Singleton<GlobalController>.Instance.PlayerConf.Credits) {
+                if (Mathf.RoundToInt((selectedWeaponUpgrade.Range * 10) + 1)*500 <= Singleton<GlobalController>.Instance.PlayerConf.Credits) {
                     Singleton<GlobalController>.Instance.MinusCredits(Mathf.RoundToInt((selectedWeaponUpgrade.Range * 10) + 1) * 500);
                     selectedWeaponUpgrade.Range += 0.1f;
                     Singleton<GlobalController>.Instance.PlayerConf.UpdateWeaponUpgrade(selectedWeaponUpgrade);
@@ -377,7 +377,7 @@ public class UIModelsManager : MonoBehaviour {
 
                     UpdateWeaponStats();
                 } else {
-                    StoreProxy.ShowInsufficientFunds(Mathf.RoundToInt((selectedWeaponUpgrade.Range * 10) + 1) * 500 - (int)Singleton<GlobalController>.Instance.PlayerConf.Credits);
+                    StoreProxy.ShowInsufficientFunds(Mathf.RoundToInt((selectedWeaponUpgrade.Range * 10) + 1) * 500 - Singleton<GlobalController>.Instance.PlayerConf.Credits);
                 }
                 break;
         }
@@ -404,8 +404,8 @@ public class UIModelsManager : MonoBehaviour {
         // Displayed stat is base * (1 + upgrade level): a base HP of 0.5 with health level 0.4
         // shows 0.7. The result is fed straight into a progress bar, so it only reads correctly
         // while it stays within the bar's range.
-        float playerHp=Singleton<GlobalController>.Instance.GetPlayerModel(selectedHeroId).PlayerHp + (Singleton<GlobalController>.Instance.GetPlayerModel(selectedHeroId).PlayerHp * (float)this.selectedHeroUpgrade.Health);
-        float playerDef=Singleton<GlobalController>.Instance.GetPlayerModel(selectedHeroId).PlayerDef + (Singleton<GlobalController>.Instance.GetPlayerModel(selectedHeroId).PlayerDef * (float)this.selectedHeroUpgrade.Defense);
+        float playerHp=Singleton<GlobalController>.Instance.GetPlayerModel(selectedHeroId).PlayerHp + (Singleton<GlobalController>.Instance.GetPlayerModel(selectedHeroId).PlayerHp * this.selectedHeroUpgrade.Health);
+        float playerDef=Singleton<GlobalController>.Instance.GetPlayerModel(selectedHeroId).PlayerDef + (Singleton<GlobalController>.Instance.GetPlayerModel(selectedHeroId).PlayerDef * this.selectedHeroUpgrade.Defense);
         // TriggerPercentage is a fraction; 0.25 becomes 25 and is shown as "25% " before the
         // localized description.
         int SaTriggerValue=Mathf.RoundToInt((Singleton<GlobalController>.Instance.GetPlayerModel(selectedHeroId).PlayerAbility.TriggerPercentage*100));
@@ -482,8 +482,8 @@ public class UIModelsManager : MonoBehaviour {
     private void UpdateWeaponStats() {
         // Same base * (1 + level) scaling as the hero stats, with power and range upgraded
         // separately.
-        float power = Singleton<GlobalController>.Instance.GetWeaponModel(selectedWeaponId).Power + (Singleton<GlobalController>.Instance.GetWeaponModel(selectedWeaponId).Power * (float)this.selectedWeaponUpgrade.Power);
-        float range = Singleton<GlobalController>.Instance.GetWeaponModel(selectedWeaponId).Range + (Singleton<GlobalController>.Instance.GetWeaponModel(selectedWeaponId).Range * (float)this.selectedWeaponUpgrade.Range);
+        float power = Singleton<GlobalController>.Instance.GetWeaponModel(selectedWeaponId).Power + (Singleton<GlobalController>.Instance.GetWeaponModel(selectedWeaponId).Power * this.selectedWeaponUpgrade.Power);
+        float range = Singleton<GlobalController>.Instance.GetWeaponModel(selectedWeaponId).Range + (Singleton<GlobalController>.Instance.GetWeaponModel(selectedWeaponId).Range * this.selectedWeaponUpgrade.Range);
 
         weaponPowerStats.progresssBar.value = power;
         weaponRangeStats.progresssBar.value = range;

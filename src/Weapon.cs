@@ -44,12 +44,12 @@ public class Weapon : MonoBehaviour {
 			if (isFiring && cFireRate == 0f) {
 
 				switch (this.WeaponType) {
-					case global::WeaponType.VulcanRifle:
+					case WeaponType.VulcanRifle:
 						PoolManager.Pools["GamePool"].Spawn("VulcanRifleMuzzle", firePosition.position, firePosition.rotation, firePosition);
 						PoolManager.Pools["GamePool"].Spawn("VulcanProjectile", firePosition.position, firePosition.rotation);
 						MasterAudio.PlaySound3DAtTransformAndForget("VulcanRifleFire", firePosition);
 						break;
-					case global::WeaponType.SniperRifle:
+					case WeaponType.SniperRifle:
 							PoolManager.Pools["GamePool"].Spawn("SniperRifleMuzzle", firePosition.position, firePosition.rotation, firePosition);
 							MasterAudio.PlaySound3DAtTransformAndForget("SniperRifleFire", firePosition);
 							hitPoint = new RaycastHit();
@@ -87,24 +87,24 @@ public class Weapon : MonoBehaviour {
 							}
 					
 						break;
-					case global::WeaponType.Shotgun:
+					case WeaponType.Shotgun:
 								// The shotgun reuses the Vulcan muzzle flash. Its pellets and
 								// their damage are handled by ShotgunProjectile.
 								PoolManager.Pools["GamePool"].Spawn("VulcanRifleMuzzle", firePosition.position, firePosition.rotation, firePosition);
 								PoolManager.Pools["GamePool"].Spawn("ShotgunBullet", firePosition.position, firePosition.rotation);
 								MasterAudio.PlaySound3DAtTransformAndForget("WeaponShotgunFire", firePosition);
 						break;
-					case global::WeaponType.SoloGun:
+					case WeaponType.SoloGun:
 								PoolManager.Pools["GamePool"].Spawn("SoloGunMuzzle", firePosition.position, firePosition.rotation, firePosition);
 								PoolManager.Pools["GamePool"].Spawn("SoloGunBullet", firePosition.position, firePosition.rotation);
 								MasterAudio.PlaySound3DAtTransformAndForget("SoloGunFire", firePosition);
 						break;
-					case global::WeaponType.Seeker:
+					case WeaponType.Seeker:
 								PoolManager.Pools["GamePool"].Spawn("SeekerMuzzle", firePosition.position, firePosition.rotation, firePosition);
 								PoolManager.Pools["GamePool"].Spawn("SeekerProjectile", firePosition.position, firePosition.rotation);
 								MasterAudio.PlaySound3DAtTransformAndForget("SeekerFire", firePosition);
 						break;
-					case global::WeaponType.Railgun: 
+					case WeaponType.Railgun: 
 								PoolManager.Pools["GamePool"].Spawn("RailgunMuzzle", firePosition.position, firePosition.rotation, firePosition);							
 								MasterAudio.PlaySound3DAtTransformAndForget("WeaponRailgunFire", firePosition);
 								hitPoint = new RaycastHit();
@@ -136,12 +136,12 @@ public class Weapon : MonoBehaviour {
 									}
 								}
 						break;
-					case global::WeaponType.Plasmagun:
+					case WeaponType.Plasmagun:
 								PoolManager.Pools["GamePool"].Spawn("PlasmagunMuzzle", firePosition.position, firePosition.rotation, firePosition);
 								PoolManager.Pools["GamePool"].Spawn("PlasmagunProjectile", firePosition.position, firePosition.rotation);
 								MasterAudio.PlaySound3DAtTransformAndForget("PlasmagunFire", firePosition);
 						break;
-					case global::WeaponType.PlasmaBeam:
+					case WeaponType.PlasmaBeam:
 							PoolManager.Pools["GamePool"].Spawn("PlasmaBeamMuzzle", firePosition.position, firePosition.rotation, firePosition);
 							MasterAudio.PlaySound3DAtTransformAndForget("PlasmaBeamFire", firePosition);							
 							hitPoint = new RaycastHit();
@@ -174,7 +174,7 @@ public class Weapon : MonoBehaviour {
 				// The cooldown restarts only after a shot, so the first shot after a pause fires
 				// at once.
 				cFireRate = fireRate;
-			} else if (plasmabeamFired && this.WeaponType == global::WeaponType.PlasmaBeam) {
+			} else if (plasmabeamFired && this.WeaponType == WeaponType.PlasmaBeam) {
 					if (PoolManager.Pools["GamePool"].IsSpawned(plasmaBeam)) {
 						PoolManager.Pools["GamePool"].Despawn(plasmaBeam);
 					}				
