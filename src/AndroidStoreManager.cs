@@ -25,8 +25,6 @@ public class AndroidStoreManager : MonoBehaviour
     public static event IapRestoreAction OnIapPurchaseRestoreSuccess;
     public static event IapRestoreAction OnIapPurchaseRestoreFail;
 
-    private static Dictionary<string, int> amo;
-
     private void Awake()
     {
         storePrices = new Dictionary<string, string>();

@@ -41,7 +41,6 @@ public class IngameSupply : MonoBehaviour {
 		FgSprite.spriteName = SupplyModel.IconName;
 		FgSprite.fillAmount = 1f;
 		FgSprite.gameObject.transform.localScale = Vector3.one;
-		FgSprite.gameObject.transform.localScale = Vector3.one;
 		// Same duration formula as the store row; the upgrade level is read only here, so a later
 		// upgrade applies after the next Init.
 		InUseTime = SupplyModel.DurationTime + SupplyModel.DurationTime*SupplyUpgrade.DurationTime;

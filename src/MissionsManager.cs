@@ -218,8 +218,7 @@ public class MissionsManager: Singleton<MissionsManager>
 			if (Singleton<GlobalController>.Instance.PlayerConf.GetMissionProgressValue(Singleton<GlobalController>.Instance.PlayerConf.CurrentMissionId) >= 1.0f)
 			{
 				Singleton<DialogController>.Instance.RewardTitle = LanguageManager.Instance.GetTextValue("Missions.RewardTitle");
-				string msg = LanguageManager.Instance.GetTextValue("Rank.Rankname" + mission_info.RewardRankId);
-				Singleton<DialogController>.Instance.RewardMsg = msg;
+				Singleton<DialogController>.Instance.RewardMsg = LanguageManager.Instance.GetTextValue("Rank.Rankname" + mission_info.RewardRankId);
 				Singleton<DialogController>.Instance.RewardSprite = "rnk_" + mission_info.RewardRankId;
 				UIWindow.GetWindow(DialogController.MISSION_AWARD_DLG).Show();
 

@@ -104,8 +104,7 @@ public class SocialController : Singleton<SocialController> {
     #region Global functions
     public void ShowRanking()
     {
-        UIWindow w = UIWindow.GetWindow(DialogController.RANKING_SELECT_DLG);
-        w.Show();
+        UIWindow.GetWindow(DialogController.RANKING_SELECT_DLG).Show();
     }
 
     #endregion
@@ -374,8 +373,7 @@ public class SocialController : Singleton<SocialController> {
             GlobalController.Instance.PlayerConf.FbShareReward = true;
             GlobalController.Instance.AddCredits(1000);            
             Singleton<DialogController>.Instance.RewardTitle = SmartLocalization.LanguageManager.Instance.GetTextValue("Store.GetYourReward");
-            string rewardTxt = 1000 + " " + SmartLocalization.LanguageManager.Instance.GetTextValue("Menu.Credits");
-            Singleton<DialogController>.Instance.RewardMsg = rewardTxt;
+            Singleton<DialogController>.Instance.RewardMsg = 1000 + " " + SmartLocalization.LanguageManager.Instance.GetTextValue("Menu.Credits");
             Singleton<DialogController>.Instance.RewardSprite = "CreditsIco";
             UIWindow.GetWindow(DialogController.PURCHASE_EXECUTED_DLG).Show();
             // Hides the store's share entry and lays the grid out again so its slot closes up.
@@ -450,8 +448,7 @@ public class SocialController : Singleton<SocialController> {
             GlobalController.Instance.PlayerConf.FbConnectReward = true;
             GlobalController.Instance.AddCredits(5000);
             Singleton<DialogController>.Instance.RewardTitle = SmartLocalization.LanguageManager.Instance.GetTextValue("Store.GetYourReward");
-            string rewardTxt = 5000 + " " + SmartLocalization.LanguageManager.Instance.GetTextValue("Menu.Credits");
-            Singleton<DialogController>.Instance.RewardMsg = rewardTxt;
+            Singleton<DialogController>.Instance.RewardMsg = 5000 + " " + SmartLocalization.LanguageManager.Instance.GetTextValue("Menu.Credits");
             Singleton<DialogController>.Instance.RewardSprite = "CreditsIco";
             UIWindow.GetWindow(DialogController.PURCHASE_EXECUTED_DLG).Show();
         }

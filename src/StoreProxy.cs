@@ -30,8 +30,6 @@ public class StoreProxy : Singleton<StoreProxy>
 	
 	private int totalPurchases;
 	
-	private static Dictionary<string, int> amp;
-	
 	void Start ()
 	{
 		_TapJoyGame = GameObject.Find ("TapJoyStore").GetComponent<TapJoyGame>();

@@ -72,8 +72,7 @@ public class TwitterGame : Singleton<TwitterGame> {
 
                 Singleton<DialogController>.Instance.RewardTitle =
                     LanguageManager.Instance.GetTextValue("Store.GetYourReward");
-                var rewardMsg = 1000 + " " + LanguageManager.Instance.GetTextValue("Menu.Credits");
-                Singleton<DialogController>.Instance.RewardMsg = rewardMsg;
+                Singleton<DialogController>.Instance.RewardMsg = 1000 + " " + LanguageManager.Instance.GetTextValue("Menu.Credits");
                 Singleton<DialogController>.Instance.RewardSprite = "CreditsIco";
                 UIWindow.GetWindow(DialogController.PURCHASE_EXECUTED_DLG).Show();
             }
@@ -83,8 +82,7 @@ public class TwitterGame : Singleton<TwitterGame> {
 
                 Singleton<DialogController>.Instance.RewardTitle =
                     LanguageManager.Instance.GetTextValue("Store.GetYourReward");
-                var rewardMsg = 300 + " " + LanguageManager.Instance.GetTextValue("Menu.Credits");
-                Singleton<DialogController>.Instance.RewardMsg = rewardMsg;
+                Singleton<DialogController>.Instance.RewardMsg = 300 + " " + LanguageManager.Instance.GetTextValue("Menu.Credits");
                 Singleton<DialogController>.Instance.RewardSprite = "CreditsIco";
                 UIWindow.GetWindow(DialogController.PURCHASE_EXECUTED_DLG).Show();
             }

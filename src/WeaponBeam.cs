@@ -23,7 +23,7 @@ public class WeaponBeam : MonoBehaviour {
 		
 		void Awake() {		
 			lineRenderer = GetComponent<LineRenderer>();
-			// Picked once per pooled instance. It is not used in the code shown here.
+			// Picked once per pooled instance; nothing reads it.
 			initialBeamOffset = UnityEngine.Random.Range(1f, 3f);
 		}
 
@@ -46,7 +46,6 @@ public class WeaponBeam : MonoBehaviour {
 			lineRenderer.SetPosition(0, start); 
 			lineRenderer.SetPosition(1, end); 
 
-			factor =  beamLength * (beamScale / 10);
 			lineRenderer.material.SetTextureScale("_MainTex", new Vector2(factor, 1.0f));
 
 			if (!AnimateUV && BeamFrames.Length > 1) {
