@@ -19,7 +19,7 @@ public class Health : MonoBehaviour
     float starttime;
     Vector3 velositydamage;
     AudioSource audioSource;
-    private float timetemp;
+    private float lastRegenTime;
 
     void Start()
     {
@@ -29,7 +29,7 @@ public class Health : MonoBehaviour
             Hpmax = Hp;
         }
 
-        timetemp = Time.time;
+        lastRegenTime = Time.time;
         audioSource = gameObject.AddComponent<AudioSource>();
         audioSource.rolloffMode = AudioRolloffMode.Linear;
         starttime = Time.time;
@@ -42,10 +42,10 @@ public class Health : MonoBehaviour
             Dead();
         // Regeneration is applied once per elapsed second, e.g. Hpregen 5 restores 5 Hp a second,
         // capped at Hpmax.
-        if (Time.time > timetemp + 1)
+        if (Time.time > lastRegenTime + 1)
         {
             Hp += Hpregen;
-            timetemp = Time.time;
+            lastRegenTime = Time.time;
         }
         if (Hp > Hpmax)
             Hp = Hpmax;

@@ -201,19 +201,19 @@ public class MenuData : MonoBehaviour
 	public void MainMenuAccessed()
 	{
 		int totalPurchases = ObscuredPrefs.GetInt("TotalPurchases", 0);
-		int time = ObscuredPrefs.GetInt("MainMenuAccess", 0);
+		int menuAccesses = ObscuredPrefs.GetInt("MainMenuAccess", 0);
 		int skiped = ObscuredPrefs.GetInt("AdsSkipped", 0);
 		bool iaptOfferShown = ObscuredPrefs.GetBool("IapOfferShown", false);
 		// The visit count only advances for players with at least one purchase, so the offer only
 		// ever appears to them.
 		if(totalPurchases > 0)
 		{
-			time ++;
-			ObscuredPrefs.SetInt("MainMenuAccess", time);
+			menuAccesses ++;
+			ObscuredPrefs.SetInt("MainMenuAccess", menuAccesses);
 		}
 		// After 5 counted visits the offer opens once, 2 s later; the shown flag is set only when
 		// the delayed call fires.
-		if(time > 5 && !iaptOfferShown)
+		if(menuAccesses > 5 && !iaptOfferShown)
 		{
 			LeanTween.delayedCall(2f,()=> {
 			ObscuredPrefs.SetBool("IapOfferShown", true);

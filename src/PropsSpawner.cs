@@ -171,15 +171,15 @@ public class PropsSpawner : MonoBehaviour
                     spawnNode.PropsSpawned = true;
                     // Health props use the same flow as artifacts, but GainHp is also set before
                     // Init.
-                    HpProp arti = PoolManager.Pools["PropsPool"].Spawn("HpProp",
+                    HpProp hpProp = PoolManager.Pools["PropsPool"].Spawn("HpProp",
                         spawnNode.Position, Quaternion.identity).GetComponent<HpProp>();
-                    arti.GainPoints = HpGainPoints;
-                    arti.GainCredits = HpGainCredits;
-                    arti.GainHp = HpGainHp;
-                    arti.TTL = HpPropsTTL;
-                    arti.PropsSpawner = this;
-                    arti.WpNode = spawnNode;
-                    arti.Init();
+                    hpProp.GainPoints = HpGainPoints;
+                    hpProp.GainCredits = HpGainCredits;
+                    hpProp.GainHp = HpGainHp;
+                    hpProp.TTL = HpPropsTTL;
+                    hpProp.PropsSpawner = this;
+                    hpProp.WpNode = spawnNode;
+                    hpProp.Init();
 
                     HpOnScene++;
 
@@ -205,14 +205,14 @@ public class PropsSpawner : MonoBehaviour
                     spawnNode.PropsSpawned = true;
                     // Loot reward values are set before Init, the same as for the other prop
                     // kinds.
-                    LootProp arti = PoolManager.Pools["PropsPool"].Spawn("LootProp",
+                    LootProp lootProp = PoolManager.Pools["PropsPool"].Spawn("LootProp",
                         spawnNode.Position, Quaternion.identity).GetComponent<LootProp>();
-                    arti.GainPoints = LootGainPoints;
-                    arti.GainCredits = LootGainCredits;
-                    arti.TTL = LootPropsTTL;
-                    arti.PropsSpawner = this;
-                    arti.WpNode = spawnNode;
-                    arti.Init();
+                    lootProp.GainPoints = LootGainPoints;
+                    lootProp.GainCredits = LootGainCredits;
+                    lootProp.TTL = LootPropsTTL;
+                    lootProp.PropsSpawner = this;
+                    lootProp.WpNode = spawnNode;
+                    lootProp.Init();
 
                     LootOnScene++;
 

@@ -413,7 +413,7 @@ public class SocialController : Singleton<SocialController> {
 
     /// ///////////////////////////////
 
-    #region FARCEBOOK CALLBACKS
+    #region FACEBOOK CALLBACKS
 
     void InitCallback()
 	{

@@ -16,7 +16,7 @@ public class TwitterGame : Singleton<TwitterGame> {
     /// one value is kept, so starting a second post before the first completes changes the first
     /// one's reward.
     /// </summary>
-    private int zoneId;
+    private int postType;
 
     public bool IsAuthenticated { get; set; }
 
@@ -65,8 +65,8 @@ public class TwitterGame : Singleton<TwitterGame> {
         {
             Debug.Log("Twitter: PostOk");
 
-            // A rank post pays 1000 credits and a score post 300; any other zoneId grants nothing.
-            if (this.zoneId == 1)
+            // A rank post pays 1000 credits and a score post 300; any other postType grants nothing.
+            if (this.postType == 1)
             {
                 Singleton<GlobalController>.Instance.AddCredits(1000);
 
@@ -76,7 +76,7 @@ public class TwitterGame : Singleton<TwitterGame> {
                 Singleton<DialogController>.Instance.RewardSprite = "CreditsIco";
                 UIWindow.GetWindow(DialogController.PURCHASE_EXECUTED_DLG).Show();
             }
-            else if (this.zoneId == 0)
+            else if (this.postType == 0)
             {
                 Singleton<GlobalController>.Instance.AddCredits(300);
 
@@ -95,7 +95,7 @@ public class TwitterGame : Singleton<TwitterGame> {
 
     public void PostAchStorie(PlayerRank rank)
     {
-        this.zoneId = 1;
+        this.postType = 1;
 
         // Without plugin auth this only starts login; nothing is posted, so the caller must post
         // again after login.
@@ -123,7 +123,7 @@ public class TwitterGame : Singleton<TwitterGame> {
 
     public void PostScoreStorie(int score)
     {
-        this.zoneId = 0; 
+        this.postType = 0; 
         
         if (!SA_Singleton<SPTwitter>.Instance.IsAuthed)
         {
