@@ -3,7 +3,7 @@ using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The menu side (issue 5): its eight jobs, then the rules they rest on.</summary>
+/// <summary>The menu side: the eight things it does, then the rules they rest on.</summary>
 public class MenuTests : SceneTest
 {
 	static GlobalController Global
@@ -50,7 +50,7 @@ public class MenuTests : SceneTest
 			Conf.UpdateMissionObjectiveProgress(missionId, o.MissionObjectiveType, o.Quantity);
 	}
 
-	#region The jobs
+	#region What the menu does
 
 	[Fact]
 	public void ProgressSurvivesARestart()
@@ -359,7 +359,7 @@ public class MenuTests : SceneTest
 
 	#endregion
 
-	#region The rules the jobs rest on
+	#region The rules they rest on
 
 	[Fact]
 	public void UpgradePricesRiseByLevelAndStopAtFull()

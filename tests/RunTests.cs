@@ -7,7 +7,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The run (issue 6): one test a job, then the rules those jobs rest on. Saved progress (selection,
+/// The run: one test for each thing it does, then the rules those rest on. Saved progress (selection,
 /// upgrades, supplies) is set on Conf as an earlier session would have left it.
 /// </summary>
 public class RunTests : SceneTest
@@ -70,7 +70,6 @@ public class RunTests : SceneTest
 		Conf.UpdateWeaponUpgrade(w);
 	}
 
-	// Issue 6, job 1
 	[Fact]
 	public void RunStartsWithTheSelectedHeroWeaponUpgradesSuppliesObjectivesAndEnemies()
 	{
@@ -98,7 +97,6 @@ public class RunTests : SceneTest
 		Assert.True(Printed("sound Incoming"));
 	}
 
-	// Issue 6, job 2
 	[Fact]
 	public void EnemiesSpawnAroundThePlayerRunAtItAttackDieAndGoBackToThePool()
 	{
@@ -155,7 +153,6 @@ public class RunTests : SceneTest
 		return burst.GetCollisionEvents(enemy.gameObject, new ParticleCollisionEvent[16]);
 	}
 
-	// Issue 6, job 3
 	[Fact]
 	public void EachWeaponTypeHitsTheTargetThroughItsOwnPathRaisedByRageAndPowerUp()
 	{
@@ -180,7 +177,6 @@ public class RunTests : SceneTest
 		}
 	}
 
-	// Issue 6, job 4
 	[Fact]
 	public void PickupsAppearNearThePlayerAndTappingTheirMarkerFetchesThem()
 	{
@@ -227,7 +223,6 @@ public class RunTests : SceneTest
 		Assert.True(free[free.Count - 1].PropsSpawned);
 	}
 
-	// Issue 6, job 5
 	[Fact]
 	public void FiveKillsInOneWindowPayEveryStreakAnnounceItAndCountForTheMission()
 	{
@@ -248,7 +243,6 @@ public class RunTests : SceneTest
 		Assert.Equal("<color=green>1</color>\n3", Get<MissionObjectiveUI>("ObjectiveUI(Clone)").ProgText.text);
 	}
 
-	// Issue 6, job 6
 	[Fact]
 	public void UsingASupplyTakesAUnitTurnsItsEffectOnForItsUpgradedDurationAndFillsTheCooldown()
 	{
@@ -276,7 +270,6 @@ public class RunTests : SceneTest
 		Assert.Equal(0, Conf.GetOwnedSupplies(1));
 	}
 
-	// Issue 6, job 7
 	[Fact]
 	public void AnEnemyMarkerShowsOnlyInFrontOfTheCameraAndInRangeAndPickupMarkersFollowTheirNode()
 	{
@@ -318,7 +311,6 @@ public class RunTests : SceneTest
 		return Math.Abs(Turn(pivot.forward, Game.Player.currentWaypoint.Position - pivot.position));
 	}
 
-	// Issue 6, job 8
 	[Fact]
 	public void ADragTurnsThePivotWhichTurnsBackTowardTheWaypointAndTheCameraFollowsThePlayer()
 	{
@@ -350,7 +342,6 @@ public class RunTests : SceneTest
 		Assert.Equal(90f, Turn(before, pivot.forward), 2);
 	}
 
-	// Issue 6, job 9
 	[Fact]
 	public void AtZeroHpEnemiesWithdrawTheScoreIsSavedAndPostedAndBackOnTheMenuTheMissionPays()
 	{
