@@ -90,7 +90,7 @@ public class MenuTests : SceneTest
 
 		Conf.UpdateMissionObjectiveProgress(1, MissionObjectiveType.Artifact, 1);
 		Do("tap GameController BackToMenu");
-		Assert.True(Printed("window 12 shown"));
+		Assert.True(Printed("window " + DialogController.MISSION_AWARD_DLG + " shown"));
 		Assert.True(Printed("RewardMsg: Corporal / 1000 Credits"));
 		Assert.True(Printed("google play: achievement achievement_rank_2 unlocked"));
 		Assert.Equal(1000, Global.PlayerCredits);
@@ -437,9 +437,9 @@ public class MenuTests : SceneTest
 		Finish(1);
 		Global.SaveState();
 		Start();
-		Assert.True(Printed("window 12 shown"));
+		Assert.True(Printed("window " + DialogController.MISSION_AWARD_DLG + " shown"));
 		Start();
-		Assert.False(Printed("window 12 shown"));
+		Assert.False(Printed("window " + DialogController.MISSION_AWARD_DLG + " shown"));
 		Assert.Equal(1000, Global.PlayerCredits);
 		Assert.Equal(2, Conf.CurrentMissionId);
 		Assert.Equal(2, Conf.CurrentRank.RankId);
@@ -523,14 +523,14 @@ public class MenuTests : SceneTest
 		for (int i = 0; i < 5; i++)
 			Do("tap MenuData MainMenuAccessed");
 		Do("wait 3");
-		Assert.False(Printed("window 10 shown"));
+		Assert.False(Printed("window " + DialogController.SPECIAL_IAP_OFFER + " shown"));
 
 		Do("tap MenuData MainMenuAccessed", "wait 1.9");
-		Assert.False(Printed("window 10 shown"));
+		Assert.False(Printed("window " + DialogController.SPECIAL_IAP_OFFER + " shown"));
 		Do("wait 0.2");
 		Assert.True(Active("Window10"));
 		Do("tap MenuData MainMenuAccessed", "wait 3");
-		Assert.Equal(1, Count("window 10 shown"));
+		Assert.Equal(1, Count("window " + DialogController.SPECIAL_IAP_OFFER + " shown"));
 
 		Do("tap MenuData EndGameShown", "tap MenuData EndGameShown", "tap MenuData MainMenuAccessed");
 		Assert.False(Printed("ad shown"));
